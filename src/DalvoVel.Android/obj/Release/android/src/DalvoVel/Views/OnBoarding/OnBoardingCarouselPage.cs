@@ -1,0 +1,10 @@
+namespace DalvoVel.Views.OnBoarding {
+    
+    
+    public partial class OnBoardingCarouselPage : global::Xamarin.Forms.CarouselPage {
+        
+        public OnBoardingCarouselPage() {
+            this.InitializeComponent();
+        }
+    }
+}

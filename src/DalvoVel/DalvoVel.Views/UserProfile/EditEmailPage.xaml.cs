@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace DalvoVel.Views.UserProfile {
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class EditEmailPage : ContentPage {
+		
+		public EditEmailPage () {
+			this.InitializeComponent ();
+		}
+	}
+}

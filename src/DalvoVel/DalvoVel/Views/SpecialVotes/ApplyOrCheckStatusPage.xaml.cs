@@ -1,0 +1,13 @@
+using Xamarin.Forms.Xaml;
+
+namespace DalvoVel.Views.SpecialVotes
+{
+  [XamlCompilation(XamlCompilationOptions.Compile)]
+  public partial class ApplyOrCheckStatusPage
+  {
+    public ApplyOrCheckStatusPage()
+    {
+      InitializeComponent();
+    }
+  }
+}

@@ -1,0 +1,10 @@
+namespace DalvoVel.Views.SpecialVotes
+{
+    public partial class ViewStatusEventSelectionPage : Xamarin.Forms.ContentPage
+    {
+        public ViewStatusEventSelectionPage ()
+        {
+            InitializeComponent();
+        }
+    }
+}

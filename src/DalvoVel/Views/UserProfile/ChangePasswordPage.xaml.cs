@@ -1,0 +1,14 @@
+namespace DalvoVel.Views.UserProfile
+{
+    using global::Xamarin.Forms;
+    using global::Xamarin.Forms.Xaml;
+
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ChangePasswordPage : global::Xamarin.Forms.ContentPage
+    {
+        public ChangePasswordPage()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

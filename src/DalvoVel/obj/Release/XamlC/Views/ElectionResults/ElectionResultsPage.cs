@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace DalvoVel.Views.ElectionResults
+{
+	[Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
+	public partial class ElectionResultsPage : ContentPage
+	{
+		public ElectionResultsPage ()
+		{
+			InitializeComponent ();
+		}
+	}
+}

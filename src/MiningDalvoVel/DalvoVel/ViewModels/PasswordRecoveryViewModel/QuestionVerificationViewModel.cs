@@ -1,0 +1,97 @@
+using DalvoVel.Models;
+using DalvoVel.Services.AnalyticsService;
+using Prism.Commands;
+using Prism.Navigation;
+using Prism.Services;
+using System;
+using System.Collections.Generic;
+
+namespace DalvoVel.ViewModels.PasswordRecovery
+{
+    public class QuestionVerificationViewModel : BaseViewModel
+    {
+        private readonly IPageDialogService _pageDialogService;
+        private UserProfile _userProfile;
+        public DelegateCommand NextCommand { get; }
+
+        string _securityAnswer;
+        public string SecurityAnswer
+        {
+            get => _securityAnswer;
+            set
+            {
+                SetProperty(ref _securityAnswer, value);
+            }
+        }
+
+        bool _enableReminder;
+        public bool EnableReminder
+        {
+            get => _enableReminder;
+            set
+            {
+                SetProperty(ref _enableReminder, value);
+            }
+        }
+
+        public QuestionVerificationViewModel(INavigationService navigationService, IAnalyticsService analyticsService, IPageDialogService pageDialogService)
+           : base(navigationService, analyticsService)
+        {
+            AnalyticsService.TrackEvent("Module: QuestionVerification");
+            Title = "Recover password";
+            NextCommand = new DelegateCommand(OnNextCommandAsync, () => !IsBusy);
+            _pageDialogService = pageDialogService;
+        }
+
+        public UserProfile CurrentUserProfile
+        {
+            get => _userProfile;
+            set
+            {
+                SetProperty(ref _userProfile, value);
+            }
+        }
+
+        private async void OnNextCommandAsync()
+        {
+            IsBusy = true;
+            try
+            {
+                if (SecurityAnswer?.ToLower().Trim() != CurrentUserProfile.PasswordAnswer?.ToLower().Trim())
+                {
+                    await _pageDialogService.DisplayAlertAsync("Password recovery", Resources.PasswordRecovery_ValidateQuestionAnswerFailure, "OK");
+                    return;
+                }
+                var param = new NavigationParameters
+                {
+                    {"UserProfile", CurrentUserProfile},
+                    {"VerficationType", AccountRecoveryType.SecuryQuestion}
+                };
+                await NavigationService.NavigateAsync("ChangePasswordRecoveryPage", param);
+            }
+            catch (Exception e)
+            {
+                AnalyticsService.TrackError(e, new Dictionary<string, string>() { { "Method", "QuestionVerificationViewModel.OnOnNextCommandAsync()" } });
+            }
+            finally
+            {
+                IsBusy = false;
+            }
+        }
+
+        public override void OnNavigatedTo(INavigationParameters parameters)
+        {
+            try
+            {
+                if (parameters != null && parameters.ContainsKey("UserProfile"))
+                {
+                    CurrentUserProfile = parameters["UserProfile"] as UserProfile;
+                }
+            }
+            catch (Exception e)
+            {
+                AnalyticsService.TrackError(e, new Dictionary<string, string>() { { "Method", "QuestionVerificationViewModel.OnNavigatedTo()" } });
+            }
+        }
+    }
+}

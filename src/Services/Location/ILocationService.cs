@@ -1,0 +1,11 @@
+using System.Threading.Tasks;
+
+namespace DalvoVel.Services.Location
+{
+    public interface ILocationService
+    {
+        Task<DalvoVel.Models.Location> GetLocationAsync();
+
+        Task<DalvoVel.Models.Location> GetLastKnownLocationAsync();
+    }
+}

@@ -1,0 +1,10 @@
+using System.Threading.Tasks;
+
+namespace DalvoVel.Services.Location
+{
+    public interface IPermissionsService
+    {
+        Task OpenLocationSettingsAsync();
+
+    }
+}

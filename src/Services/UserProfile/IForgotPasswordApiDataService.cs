@@ -1,0 +1,13 @@
+using DalvoVel.Models;
+using System.Threading.Tasks;
+
+namespace DalvoVel.Services.UserProfile
+{
+    public interface IForgotPasswordApiDataService
+    {
+        Task<StatusMessage> ForgotPasswordRequestOTP(RequestRecoveryByOneTimePin requestRecoveryByOneTimePin);
+        Task<StatusMessage> IsOTPValidAsync(string userId, string token, string phoneNumber);
+        Task<StatusMessage> ConfirmResetPassword(ResetPassword resetPassword, AccountRecoveryType accountRecoveryType);
+
+    }
+}

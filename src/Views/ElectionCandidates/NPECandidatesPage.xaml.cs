@@ -1,0 +1,18 @@
+using DalvoVel.ViewModels;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+using Prism.Mvvm;
+using DalvoVel.Models.ElectionCandidates;
+
+namespace DalvoVel.Views.ElectionCandidates
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class NPECandidatesPage : ContentPage
+    {
+        public NPECandidatesPage()
+        {
+            InitializeComponent();
+        }
+    }
+}

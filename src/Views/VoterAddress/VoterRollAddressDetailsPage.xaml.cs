@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace DalvoVel.Views.VoterAddress
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class VoterRollAddressDetailsPage : ContentPage
+    {
+        public VoterRollAddressDetailsPage()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -13,7 +13,6 @@ using System.Linq;
 using Prism.Commands;
 using Prism.Navigation;
 using Prism.Services;
-using DalvoVel.Resx;
 
 namespace DalvoVel.ViewModels
 {
@@ -94,7 +93,7 @@ namespace DalvoVel.ViewModels
         public DelegateCommand SpecialVotesCommand { get; }
         public async void GoToSpecialVotesAsync()
         {
-            var Heading = Resx.Resources.HomePage_SpecialVotesLandingPageHeading;
+            var Heading = Resources.HomePage_SpecialVotesLandingPageHeading;
             await NavigationService.NavigateAsync("/Index/Navigation/SpecialVotesLandingPage?IsEventDropdownVisible=false&Heading=" + Heading);
         }
 

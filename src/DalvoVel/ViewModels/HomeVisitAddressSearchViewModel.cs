@@ -5,7 +5,6 @@ using DalvoVel.Models.GISMapProvider;
 using DalvoVel.Services.AnalyticsService;
 using DalvoVel.Services.GISMapService;
 using DalvoVel.Services.Location;
-using DalvoVel.Services.VoterDataServices;
 using DalvoVel.Services.VoterService;
 using Prism.Commands;
 using Prism.Navigation;

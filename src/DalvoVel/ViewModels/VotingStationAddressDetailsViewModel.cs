@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using DalvoVel.Helpers;
 using DalvoVel.Models;
 using DalvoVel.Models.GISMapProvider;
-using DalvoVel.Resx;
 using DalvoVel.Services.AnalyticsService;
 using DalvoVel.Services.GISMapService;
 using DalvoVel.Services.Location;

@@ -3,7 +3,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using Prism.Mvvm;
-using DalvoVel.Models.ElectionCandidates;
 
 namespace DalvoVel.Views.ElectionCandidates
 {

@@ -189,13 +189,13 @@ namespace DalvoVel.ViewModels.Address
 
                 if (string.IsNullOrEmpty(voterAddress.Suburb))
                 {
-                    await _dialogService.DisplayAlertAsync("Suburb information compulsory", Resources.Resources.ConfirmHomeVisitAddress_Surburb, "OK");
+                    await _dialogService.DisplayAlertAsync("Suburb information compulsory", Resources.ConfirmHomeVisitAddress_Surburb, "OK");
                     return;
                 }
 
                 if (string.IsNullOrEmpty(voterAddress.Town))
                 {
-                    await _dialogService.DisplayAlertAsync("Town information compulsory", Resources.Resources.ConfirmHomeVisitAddress_Town, "OK");
+                    await _dialogService.DisplayAlertAsync("Town information compulsory", Resources.ConfirmHomeVisitAddress_Town, "OK");
                     return;
                 }
 
@@ -216,7 +216,7 @@ namespace DalvoVel.ViewModels.Address
                 
                 if (result.Success)
                 {
-                    await _dialogService.DisplayAlertAsync("Confirm address", Resources.Resources.ConfirmAddress_AllowHourProcess, "OK");
+                    await _dialogService.DisplayAlertAsync("Confirm address", Resources.ConfirmAddress_AllowHourProcess, "OK");
                     var paramID = new NavigationParameters();
                     paramID.Add("VoterIDNumber", voterAddress?.IDNumber);
                     await NavigationService.NavigateAsync("/Index/Navigation/VoterRollAddressDetailsPage", paramID);

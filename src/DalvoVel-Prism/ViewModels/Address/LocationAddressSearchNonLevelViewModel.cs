@@ -10,7 +10,6 @@ using Xamarin.Forms;
 using DalvoVel.Services.AnalyticsService;
 using DalvoVel.Services.GISMapService;
 using DalvoVel.Services.Location;
-using DalvoVel.Services.Reports;
 using DalvoVel.Models;
 using DalvoVel.Models.GISMapProvider;
 using DalvoVel.Helpers;

@@ -9,7 +9,6 @@ using DalvoVel.Models.GISMapProvider;
 using DalvoVel.Services.AnalyticsService;
 using DalvoVel.Services.GISMapService;
 using DalvoVel.Services.Location;
-using DalvoVel.Views.Address;
 using Prism.Commands;
 using Prism.Navigation;
 using Prism.Services;

@@ -2,7 +2,6 @@ namespace DalvoVel.ViewModels.NewsViewModel
 {
     using DalvoVel.Models;
     using DalvoVel.Services.AnalyticsService;
-    using DalvoVel.Services.FileService;
     using Plugin.Permissions;
     using Plugin.Permissions.Abstractions;
     using Prism.Commands;

@@ -2,7 +2,6 @@ using DalvoVel.Helpers;
 using DalvoVel.Models;
 using DalvoVel.Services.AnalyticsService;
 using DalvoVel.Services.Delimitation;
-using DalvoVel.Services.RoutingService;
 using Prism.Commands;
 using Prism.Navigation;
 using System;

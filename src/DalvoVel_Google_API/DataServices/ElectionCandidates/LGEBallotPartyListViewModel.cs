@@ -6,6 +6,7 @@ using DalvoVel.Models;
 using DalvoVel.Services;
 using DalvoVel.Services.AnalyticsService;
 using DalvoVel.Services.ElectionCandidates;
+using DalvoVel.Views.ElectionCandidates;
 using Plugin.Connectivity.Abstractions;
 using Prism.Commands;
 using Prism.Navigation;
@@ -142,7 +143,7 @@ namespace DalvoVel.ViewModels.ElectionCandidates
             param.Add("PartyName", ballotPartyResult.PartyName);
             param.Add("PartyIconUrl", ballotPartyResult.PartyIconUrl);
 
-            await NavigationService.NavigateAsync(nameof(LGEBallotResults.Views.LGEMunicipalPartyCandidatePage), param);
+            await NavigationService.NavigateAsync(nameof(LGEMunicipalPartyCandidatePage), param);
         }
     }
 }

@@ -6,6 +6,7 @@ using DalvoVel.Models;
 using DalvoVel.Services;
 using DalvoVel.Services.AnalyticsService;
 using DalvoVel.Services.ElectionCandidates;
+using DalvoVel.Views.ElectionCandidates;
 using Plugin.Connectivity.Abstractions;
 using Prism.Commands;
 using Prism.Navigation;
@@ -131,7 +132,7 @@ namespace DalvoVel.ViewModels.ElectionCandidates
             param.Add("ElectoralEventID", ElectoralEventId);
             param.Add("ID", ballotPartyResult.ID);
 
-            await NavigationService.NavigateAsync(nameof(LGEBallotResults.Views.LGEProvincialPartyCandidatePage), param);
+            await NavigationService.NavigateAsync(nameof(LGEProvincialPartyCandidatePage), param);
         }
     }
 }

@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using DalvoVel.Helpers;
-using DalvoVel.ViewModels.ExistingUser;
 using Prism.Behaviors;
 using DalvoVel.Models;
 using DalvoVel.ViewModels;

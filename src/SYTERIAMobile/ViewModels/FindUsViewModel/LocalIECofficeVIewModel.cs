@@ -151,7 +151,7 @@ namespace DalvoVel.ViewModels.FindUsViewModel
 
                 ProvinceList = new ObservableCollection<DelimProvince>();
 
-                var _provinceListResults = await _delimitationApiDataService.GetAllProvincesAsync();
+                var _provinceListResults = await _delimitationApiDataService.GetProvincesAsync();
 
                 if (_provinceListResults != null)
                 {

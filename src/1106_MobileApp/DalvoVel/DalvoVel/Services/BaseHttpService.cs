@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using DalvoVel.Models;
 using DalvoVel.Helpers;
 using DalvoVel.Services.AnalyticsService;
-using DalvoVel.Tasks;
 using System.Net;
 
 namespace DalvoVel.Services

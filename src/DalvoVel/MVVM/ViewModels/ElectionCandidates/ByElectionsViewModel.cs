@@ -10,7 +10,6 @@ using Xamarin.Forms;
 using DalvoVel.Models;
 using System.Linq;
 using DalvoVel.Services.AnalyticsService;
-using DalvoVel.PageModels;
 using Xamarin.Forms.Internals;
 using Microsoft.AppCenter;
 using Microsoft.AppCenter.Analytics;

@@ -15,7 +15,7 @@ namespace DalvoVel.ViewModels.PasswordRecovery
         private readonly IForgotPasswordApiDataService _forgotPasswordApiDataService;
         private string _stepIcon;
         private string _verificationMessage;
-        private UserProfile _userProfile;
+        private Models.UserProfile _userProfile;
         private AccountRecoveryType _verificationType;
         private bool _OTPSent = false;
         public bool OTPSent
@@ -59,7 +59,7 @@ namespace DalvoVel.ViewModels.PasswordRecovery
             }
         }
 
-        public UserProfile CurrentUserProfile
+        public Models.UserProfile CurrentUserProfile
         {
             get => _userProfile;
             set
@@ -150,7 +150,7 @@ namespace DalvoVel.ViewModels.PasswordRecovery
         {
             if (parameters != null && parameters.ContainsKey("UserProfile"))
             {
-                CurrentUserProfile = parameters["UserProfile"] as UserProfile;
+                CurrentUserProfile = parameters["UserProfile"] as Models.UserProfile;
                 Enum.TryParse((parameters["VerficationType"])?.ToString(), out AccountRecoveryType verificationType);
                 VerificationType = verificationType;
                 VerificationMessage = "Please enter your OTP sent to your " + VerificationType.ToString() + " to proceed";

@@ -13,7 +13,7 @@ namespace DalvoVel.ViewModels.PasswordRecovery
     {
         private readonly IPageDialogService _pageDialogService;
         private readonly IForgotPasswordApiDataService _forgotPasswordApiDataService;
-        private UserProfile _userProfile;
+        private Models.UserProfile _userProfile;
         private string _cellphoneNumber;
 
         public DelegateCommand NextCommand { get; }
@@ -29,7 +29,7 @@ namespace DalvoVel.ViewModels.PasswordRecovery
             _forgotPasswordApiDataService = forgotPasswordApiDataService;
         }
         
-        public UserProfile CurrentUserProfile
+        public Models.UserProfile CurrentUserProfile
         {
             get => _userProfile;
             set
@@ -102,7 +102,7 @@ namespace DalvoVel.ViewModels.PasswordRecovery
             {
                 if (parameters != null && parameters.ContainsKey("UserProfile"))
                 {
-                    CurrentUserProfile = parameters["UserProfile"] as UserProfile;
+                    CurrentUserProfile = parameters["UserProfile"] as Models.UserProfile;
                     CellphoneFormatedText = (parameters["FormattedPhone"])?.ToString();
                 }
             }

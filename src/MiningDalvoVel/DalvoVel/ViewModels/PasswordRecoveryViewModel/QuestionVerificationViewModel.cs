@@ -11,7 +11,7 @@ namespace DalvoVel.ViewModels.PasswordRecovery
     public class QuestionVerificationViewModel : BaseViewModel
     {
         private readonly IPageDialogService _pageDialogService;
-        private UserProfile _userProfile;
+        private Models.UserProfile _userProfile;
         public DelegateCommand NextCommand { get; }
 
         string _securityAnswer;
@@ -43,7 +43,7 @@ namespace DalvoVel.ViewModels.PasswordRecovery
             _pageDialogService = pageDialogService;
         }
 
-        public UserProfile CurrentUserProfile
+        public Models.UserProfile CurrentUserProfile
         {
             get => _userProfile;
             set
@@ -85,7 +85,7 @@ namespace DalvoVel.ViewModels.PasswordRecovery
             {
                 if (parameters != null && parameters.ContainsKey("UserProfile"))
                 {
-                    CurrentUserProfile = parameters["UserProfile"] as UserProfile;
+                    CurrentUserProfile = parameters["UserProfile"] as Models.UserProfile;
                 }
             }
             catch (Exception e)

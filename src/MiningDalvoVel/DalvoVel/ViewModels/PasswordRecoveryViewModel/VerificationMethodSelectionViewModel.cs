@@ -14,7 +14,7 @@ namespace DalvoVel.ViewModels.PasswordRecovery
         private readonly IValidationService _validationService;
         private readonly IPageDialogService _pageDialogService;
 
-        private UserProfile _userProfile;
+        private Models.UserProfile _userProfile;
         public DelegateCommand NextCommand { get; }
         public DelegateCommand CancelCommand { get; }
 
@@ -78,7 +78,7 @@ namespace DalvoVel.ViewModels.PasswordRecovery
             _pageDialogService = pageDialogService;
         }
 
-        public UserProfile CurrentUserProfile
+        public Models.UserProfile CurrentUserProfile
         {
             get => _userProfile;
             set
@@ -119,7 +119,7 @@ namespace DalvoVel.ViewModels.PasswordRecovery
             {
                 if (parameters != null && parameters.ContainsKey("UserProfile"))
                 {
-                    CurrentUserProfile = parameters["UserProfile"] as UserProfile;
+                    CurrentUserProfile = parameters["UserProfile"] as Models.UserProfile;
                     this.AssignFormatedValues();
                 }
             }

@@ -14,6 +14,41 @@ using Microsoft.AppCenter.Crashes;
 using Prism.DryIoc;
 using Xamarin.Essentials;
 using DalvoVel.Helpers;
+using DalvoVel.ViewModels.Address;
+using DalvoVel.ViewModels.CheckHomeAddress;
+using DalvoVel.ViewModels.ElectionCandidates;
+using DalvoVel.ViewModels.ElectionResults;
+using DalvoVel.ViewModels.FAQs;
+using DalvoVel.ViewModels.FindUs;
+using DalvoVel.ViewModels.FindUsViewModel;
+using DalvoVel.ViewModels.NewsViewModel;
+using DalvoVel.ViewModels.OnBoarding;
+using DalvoVel.ViewModels.PasswordRecovery;
+using DalvoVel.ViewModels.SYTERIAAppSettings;
+using DalvoVel.ViewModels.UserProfile;
+using DalvoVel.ViewModels.VoterAddress;
+using DalvoVel.ViewModels.VoterRegistration;
+using DalvoVel.Views.CheckHomeAddress;
+using DalvoVel.Views.ElectionCandidates;
+using DalvoVel.Views.ElectionResults;
+using DalvoVel.Views.FindUs;
+using DalvoVel.Views.OnBoarding;
+using DalvoVel.Views.PasswordRecovery;
+using DalvoVel.Views.SYTERIAAppSettingsPage;
+using DalvoVel.Views.SpecialVotes;
+using DalvoVel.Views.UserProfile;
+using DalvoVel.Views.VoterAddress;
+using DalvoVel.Views.VoterRegistration;
+using DalvoVel.Services.AnalyticsService;
+using DalvoVel.Services.AuthService;
+using DalvoVel.Services.ElectoralEvents;
+using DalvoVel.Services.FAQs;
+using DalvoVel.Services.GISMapService;
+using DalvoVel.Services.Location;
+using DalvoVel.Services.MEoffices;
+using DalvoVel.Services.NewsService;
+using DalvoVel.Services.PersistentUser;
+using DalvoVel.Services.SpecialVotes;
 
 namespace DalvoVel
 {
@@ -36,6 +71,91 @@ namespace DalvoVel
             Settings.EnvironmentAPI = APIEnvironment.Production;
             await NavigationService.NavigateAsync("Navigation/LandingPage");
         }
+        protected override void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.RegisterSingleton<IAnalyticsService, AnalyticsService>();
+            containerRegistry.RegisterSingleton<IPersistentUserService, PersistentUserService>();
+            containerRegistry.Register<ILocationService, LocationService>();
+            // the HTTP services read the sign-in token when they are built: a new one for each page
+            containerRegistry.Register<IWebApiSignIn, WebApiSignIn>();
+            containerRegistry.Register<INewsApiDataService, NewsApiDataService>();
+            containerRegistry.Register<IFAQApiDataService, FAQApiDataService>();
+            containerRegistry.Register<IMEofficeApiDataService, MEofficeApiDataService>();
+            containerRegistry.Register<IElectoralEvent, ElectoralEventApiDataService>();
+            containerRegistry.Register<ISpecialVotesApiDataService, SpecialVotesApiDataService>();
+            containerRegistry.Register<IGISMapProviderService, GISMapProviderService>();
+
+            containerRegistry.RegisterForNavigation<NavigationPage>("Navigation");
+            containerRegistry.RegisterForNavigation<MainPage, MainPageViewModel>("Index");
+            containerRegistry.RegisterForNavigation<LandingPage, LandingViewModel>();
+            containerRegistry.RegisterForNavigation<MaintenancePage, MaintenanceViewModel>();
+            containerRegistry.RegisterForNavigation<HomePage, HomePageViewModel>();
+            containerRegistry.RegisterForNavigation<OnBoardingCarouselPage, OnBoardingCarouselViewModel>();
+            containerRegistry.RegisterForNavigation<VoterIDNumberPage, VoterIDNumberViewModel>();
+            containerRegistry.RegisterForNavigation<CheckHomeAddressAccessPage, CheckHomeAddressAccessViewModel>();
+            containerRegistry.RegisterForNavigation<CheckHomeAddressLocationPage, CheckHomeAddressLocationViewModel>();
+            containerRegistry.RegisterForNavigation<CheckHomeAddressDetailsPage, CheckHomeAddressDetailsViewModel>();
+            containerRegistry.RegisterForNavigation<CheckHomeAddressDetailsINonPage, CheckHomeAddressDetailsNonViewModel>();
+            containerRegistry.RegisterForNavigation<FindUsInfoPage, FindUsInfoViewModel>();
+            containerRegistry.RegisterForNavigation<LocalIECofficePage, LocalIECofficeVIewModel>();
+            containerRegistry.RegisterForNavigation<MEofficeInfoIdPage, MEofficeInfoIdViewModel>();
+            containerRegistry.RegisterForNavigation<FindYourVotingStationPage, FindYourVotingStationViewModel>();
+            containerRegistry.RegisterForNavigation<SYTERIAAppSettingsPage, SYTERIAAppSettingsViewModel>();
+            containerRegistry.RegisterForNavigation<SYTERIAAppSettingsUpdatePage, SYTERIAAppSettingsUpdateViewModel>();
+            containerRegistry.RegisterForNavigation<ElectionCandidatesPage, ElectionCandidatesViewModel>();
+            containerRegistry.RegisterForNavigation<ViewBallotsByIDPage, ViewBallotsByIDViewModel>();
+            containerRegistry.RegisterForNavigation<NPECandidatesPage, NPECandidatesViewModel>();
+            containerRegistry.RegisterForNavigation<NPEBallotNationalPartyListPage, NPEBallotNationalPartyListViewModel>();
+            containerRegistry.RegisterForNavigation<NPEBallotProvincialPartyListPage, NPEBallotProvincialPartyListViewModel>();
+            containerRegistry.RegisterForNavigation<NPENationalPartyCandidatePage, NPENationalPartyCandidateViewModel>();
+            containerRegistry.RegisterForNavigation<NPEProvincialPartyCandidatePage, NPEProvincialPartyCandidateViewModel>();
+            containerRegistry.RegisterForNavigation<LGECandidatesPage, LGECandidatesViewModel>();
+            containerRegistry.RegisterForNavigation<LGEMunicipalPartyCandidatePage, LGEMunicipalPartyCandidateViewModel>();
+            containerRegistry.RegisterForNavigation<LGEDistrictPartyCandidatePage, LGEDistrictPartyCandidateViewModel>();
+            containerRegistry.RegisterForNavigation<LGEProvincialPartyCandidatePage, LGEProvincialPartyCandidateViewModel>();
+            containerRegistry.RegisterForNavigation<ByElectionsPage, ByElectionsViewModel>();
+            containerRegistry.RegisterForNavigation<ByElectionsLCWardPartyPage, ByElectionsLCWardPartyPageViewModel>();
+            containerRegistry.RegisterForNavigation<ElectionResultsPage, ElectionResultsViewModel>();
+            containerRegistry.RegisterForNavigation<NPEResultsPage, NPEResultsViewModel>();
+            containerRegistry.RegisterForNavigation<LGEResultsPage, LGEResultsViewModel>();
+            containerRegistry.RegisterForNavigation<SpecialVotesLandingPage, SpecialVotesLandingPageViewModel>();
+            containerRegistry.RegisterForNavigation<ApplyOrCheckStatusPage, ApplyOrCheckStatusPageViewModel>();
+            containerRegistry.RegisterForNavigation<SpecialVotesIDPage, SpecialVotesIDPageViewModel>();
+            containerRegistry.RegisterForNavigation<SpecialVotesReasonsPage, SpecialVotesReasonsPageViewModel>();
+            containerRegistry.RegisterForNavigation<ContactMethodPage, ContactMethodPageViewModel>();
+            containerRegistry.RegisterForNavigation<HomeVisitAddressSearchPage, HomeVisitAddressSearchViewModel>();
+            containerRegistry.RegisterForNavigation<ProvinceAndMunicipalitySelectionPage, ProvinceAndMunicipalitySelectionViewModel>();
+            containerRegistry.RegisterForNavigation<ConfirmHomeVisitAddressPage, ConfirmHomeVisitAddressPageViewModel>();
+            containerRegistry.RegisterForNavigation<DeclarationPage, DeclarationPageViewModel>();
+            containerRegistry.RegisterForNavigation<HomeVisitDeclinedPage, HomeVisitDeclinedPageViewModel>();
+            containerRegistry.RegisterForNavigation<NoEventOrCaptureAvailablePage, NoEventOrCaptureAvailableViewModel>();
+            containerRegistry.RegisterForNavigation<SpecialVotesResultsPage, SpecialVotesResultsPageViewModel>();
+            containerRegistry.RegisterForNavigation<ViewStatusEventSelectionPage, ViewStatusEventSelectionPageViewModel>();
+            containerRegistry.RegisterForNavigation<LoginPage>();
+            containerRegistry.RegisterForNavigation<MyProfilePage, MyProfilePageViewModel>();
+            containerRegistry.RegisterForNavigation<PersonalInfromationPage, PersonalInfromationViewModel>();
+            containerRegistry.RegisterForNavigation<EditCellphonePage>();
+            containerRegistry.RegisterForNavigation<EditEmailPage>();
+            containerRegistry.RegisterForNavigation<ChangePasswordPage>();
+            containerRegistry.RegisterForNavigation<UpdateSecurityQuestionsPage, UpdateSecurityQuestionViewModel>();
+            containerRegistry.RegisterForNavigation<CreateProfilePage>();
+            containerRegistry.RegisterForNavigation<CreateProfileConfirmationPage>();
+            containerRegistry.RegisterForNavigation<CreateProfileOTPPage>();
+            containerRegistry.RegisterForNavigation<CreateProfilePasswordPage>();
+            containerRegistry.RegisterForNavigation<ForgotPasswordIdPage, ForgotPasswordIdViewModel>();
+            containerRegistry.RegisterForNavigation<VerificationMethodSelectionPage, VerificationMethodSelectionViewModel>();
+            containerRegistry.RegisterForNavigation<PhoneVerificationPage, PhoneVerificationViewModel>();
+            containerRegistry.RegisterForNavigation<EmailVerificationPage>();
+            containerRegistry.RegisterForNavigation<QuestionVerificationPage, QuestionVerificationViewModel>();
+            containerRegistry.RegisterForNavigation<ChangePasswordRecoveryPage>();
+            containerRegistry.RegisterForNavigation<VoterRollAddressDetailsPage, VoterRollAddressDetailsViewModel>();
+            containerRegistry.RegisterForNavigation<MainAddressSearchPage, MainAddressSearchViewModel>();
+            containerRegistry.RegisterForNavigation<LocationAddressSearchPage, LocationAddressSearchViewModel>();
+            containerRegistry.RegisterForNavigation<LocationAddressSearchNonLevelPage, LocationAddressSearchNonLevelViewModel>();
+            containerRegistry.RegisterForNavigation<ConfirmAddressDetailsPage, ConfirmAddressDetailsViewModel>();
+            containerRegistry.RegisterForNavigation<LocationChangeNoticePage, LocationChangeNoticeViewModel>();
+        }
+
         protected override async void OnStart()
         {
             // Handle when your app starts

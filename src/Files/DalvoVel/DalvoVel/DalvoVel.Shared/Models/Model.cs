@@ -388,6 +388,11 @@ namespace DalvoVel.Models
         public string Name { get; set; }
         public Delimitation Delimitation { get; set; }
         public VotingStationLocation Location { get; set; }
+        public string StreetName { get; set; }
+        public string Suburb { get; set; }
+        public string Town { get; set; }
+        public double Latitude { get; set; }
+        public double Longitude { get; set; }
     }
     public class WardCouncilor
     {

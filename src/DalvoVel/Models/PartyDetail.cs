@@ -1,0 +1,7 @@
+namespace DalvoVel.Models
+{
+    public class PartyDetail
+    {
+        public string Name { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace DalvoVel.Models
+{
+    /// <summary>
+    /// Represents the request to set a new password
+    /// </summary>
+    public class ResetPassword
+    {
+    }
+}

@@ -1,0 +1,22 @@
+namespace DalvoVel.Models
+{
+    /// <summary>
+    /// My SYTERIA user profile
+    /// </summary>
+    public class UserProfile
+    {
+        public string UserId { get; set; }
+        public string IDNumber { get; set; }
+        public string FirstNames { get; set; }
+        public string Surname { get; set; }
+        public string EmailAddress { get; set; }
+        public bool EmailConfirmed { get; set; }
+        public string PhoneNumber { get; set; }
+        public bool PhoneNumberConfirmed { get; set; }
+        public string PasswordAnswer { get; set; }
+        /// <summary>
+        /// One-Time-Pin entered by the user
+        /// </summary>
+        public string Token { get; set; }
+    }
+}

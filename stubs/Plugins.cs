@@ -1,0 +1,105 @@
+// Stand-ins for Microsoft.AppCenter (+ Analytics, Crashes), Acr.UserDialogs, Plugin.Permissions, Plugin.Connectivity and
+// Rg.Plugins.Popup: the members that the app calls. Analytics, errors and loading masks are recorded through StandIns.Phone;
+// the location permission is granted, as on a phone whose user allows it.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using StandIns;
+
+namespace Microsoft.AppCenter
+{
+    public static class AppCenter
+    {
+        public static bool Started { get; private set; }
+        public static void Start(string appSecret, params Type[] services) => Started = true;
+    }
+}
+
+namespace Microsoft.AppCenter.Analytics
+{
+    public static class Analytics
+    {
+        public static void TrackEvent(string name, IDictionary<string, string> properties = null)
+            => Phone.Record($"Analytics: {name}{(properties == null ? "" : " " + string.Join(", ", properties.Select(p => p.Key + "=" + p.Value)))}");
+    }
+}
+
+namespace Microsoft.AppCenter.Crashes
+{
+    public class ErrorAttachmentLog { }
+
+    public static class Crashes
+    {
+        public static void TrackError(Exception exception, IDictionary<string, string> properties = null, params ErrorAttachmentLog[] attachments)
+            => Phone.Record($"Error tracked: {exception.GetType().Name}: {exception.Message}{(properties == null ? "" : " (" + string.Join(", ", properties.Select(p => p.Key + "=" + p.Value)) + ")")}");
+    }
+}
+
+namespace Acr.UserDialogs
+{
+    public enum MaskType { Black, Clear, Gradient, None }
+
+    public interface IUserDialogs
+    {
+        void ShowLoading(string title = null, MaskType? maskType = null);
+        void HideLoading();
+    }
+
+    public static class UserDialogs
+    {
+        class Dialogs : IUserDialogs
+        {
+            public void ShowLoading(string title = null, MaskType? maskType = null) => IsLoading = true;
+            public void HideLoading() => IsLoading = false;
+        }
+
+        public static IUserDialogs Instance { get; } = new Dialogs();
+
+        /// <summary>Whether the loading mask is up.</summary>
+        public static bool IsLoading { get; private set; }
+    }
+}
+
+namespace Plugin.Permissions.Abstractions
+{
+    public enum Permission { Unknown, Location, LocationAlways, LocationWhenInUse }
+
+    public enum PermissionStatus { Denied, Disabled, Granted, Restricted, Unknown }
+
+    public interface IPermissions
+    {
+        Task<Dictionary<Permission, PermissionStatus>> RequestPermissionsAsync(params Permission[] permissions);
+    }
+}
+
+namespace Plugin.Permissions
+{
+    using Plugin.Permissions.Abstractions;
+
+    public static class CrossPermissions
+    {
+        class Permissions : IPermissions
+        {
+            public Task<Dictionary<Permission, PermissionStatus>> RequestPermissionsAsync(params Permission[] permissions)
+                => Task.FromResult(permissions.ToDictionary(p => p, p => PermissionStatus.Granted));
+        }
+
+        public static IPermissions Current { get; } = new Permissions();
+    }
+}
+
+namespace Plugin.Connectivity.Abstractions
+{
+    public enum ConnectionType { Cellular, WiFi, Other }
+}
+
+namespace Plugin.Connectivity
+{
+    public static class CrossConnectivity { }
+}
+
+namespace Rg.Plugins.Popup.Extensions
+{
+    public static class NavigationExtensions { }
+}

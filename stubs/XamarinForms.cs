@@ -76,9 +76,6 @@ namespace Xamarin.Forms
     {
         public List<Page> Pages { get; } = new List<Page>();
         public Page CurrentPage => Pages.LastOrDefault();
-
-        public NavigationPage() { }
-        public NavigationPage(Page root) { Pages.Add(root); }
     }
 
     public class MasterDetailPage : Page

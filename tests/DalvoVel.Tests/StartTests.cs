@@ -55,7 +55,7 @@ namespace DalvoVel.Tests
         {
             using (var app = new AppSession(savedIdNumber: "8001015009087"))
             {
-                app.Steps("set SelectedMenuItem @MenuItems[4]", "tap NavigateCommand").At("ElectionCandidatesPage");
+                app.Steps("set SelectedMenuItem @MenuItems[5]", "tap NavigateCommand").At("ElectionResultsPage");
                 app.Steps("set SelectedMenuItem @MenuItems[0]", "tap NavigateCommand").At("HomePage");
             }
         }

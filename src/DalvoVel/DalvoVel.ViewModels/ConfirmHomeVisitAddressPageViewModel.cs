@@ -299,8 +299,8 @@ namespace DalvoVel.ViewModels
                 }
                 else
                 {
-                    specialVotesAddress.fLongitude = Convert.ToDouble(LatLong.Split(',')[0], CultureInfo.InvariantCulture);
-                    specialVotesAddress.fLatitude = Convert.ToDouble(LatLong.Split(',')[1], CultureInfo.InvariantCulture);
+                    specialVotesAddress.fLongitude = Convert.ToDouble(LatLong.Split(',')[1], CultureInfo.InvariantCulture);
+                    specialVotesAddress.fLatitude = Convert.ToDouble(LatLong.Split(',')[0], CultureInfo.InvariantCulture);
 
                     param.Add("MunicipalityID", MunicipalityID);
                     param.Add("VDNumber", VDNumber);

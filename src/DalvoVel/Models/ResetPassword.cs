@@ -5,5 +5,12 @@ namespace DalvoVel.Models
     /// </summary>
     public class ResetPassword
     {
+        public string UserId { get; set; }
+        public string CurrentPassword { get; set; }
+        public string NewPassword { get; set; }
+        /// <summary>
+        /// One-Time-Pin sent to recover the password (cellphone or e-mail)
+        /// </summary>
+        public string Token { get; set; }
     }
 }

@@ -13,7 +13,11 @@ namespace DalvoVel.Models
         public bool EmailConfirmed { get; set; }
         public string PhoneNumber { get; set; }
         public bool PhoneNumberConfirmed { get; set; }
+        public string Password { get; set; }
+        public string PasswordQuestion { get; set; }
         public string PasswordAnswer { get; set; }
+        public string PasswordReminder { get; set; }
+        public bool PasswordQuestionConfirmed { get; set; }
         /// <summary>
         /// One-Time-Pin entered by the user
         /// </summary>

@@ -362,8 +362,6 @@ namespace DalvoVel.ViewModels
                 ProvinceID = parameters["ProvinceID"]?.ToString() ?? string.Empty;
                 VDNumber = parameters["VDNumber"]?.ToString() ?? string.Empty;
                 SelectedEvent = parameters["SelectedEvent"] as UpComingSpecialVote;
-                Date1 = SelectedEvent.SpecialVoteDates[0].dtSpecialVotesDate;
-                Date2 = SelectedEvent.SpecialVoteDates[1].dtSpecialVotesDate;
                 IDNumber = parameters["VoterIDNumber"]?.ToString() ?? string.Empty;
 
                 SpecialVotesAddress = parameters["SpecialVotesAddress"] as SpecialVotesApplicationAddress;
@@ -374,6 +372,8 @@ namespace DalvoVel.ViewModels
                 IsCapturedOnBehalfOf = isCapturedOnBehalfOf;
                 _ = bool.TryParse(parameters["HomeVisit"]?.ToString(), out var homeVisit);
                 HomeVisit = homeVisit;
+                Date1 = SelectedEvent.SpecialVoteDates.Where(i => i.ApplicationTypeID == (HomeVisit ? 1 : 2)).FirstOrDefault().dtSpecialVotesDate;
+                Date2 = SelectedEvent.SpecialVoteDates.Where(i => i.ApplicationTypeID == (HomeVisit ? 1 : 2)).LastOrDefault().dtSpecialVotesDate;
                 _ = bool.TryParse(parameters["NotSpecificAddress"]?.ToString(), out var notSpecificAddress);
                 NotSpecificAddress = notSpecificAddress;
             }

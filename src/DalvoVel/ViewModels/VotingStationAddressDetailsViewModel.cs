@@ -193,6 +193,8 @@ namespace DalvoVel.ViewModels
                         await _dialogService.DisplayAlertAsync("Location", locator.StatusDescription, "Ok");
                         return;
                     }
+                    Settings.Latitude = locator.Latitude;
+                    Settings.Longitude = locator.Longitude;
                 }
                 await AssignByCurrentLocation();
             }

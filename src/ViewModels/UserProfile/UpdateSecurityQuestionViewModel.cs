@@ -35,7 +35,7 @@ namespace DalvoVel.Views.UserProfile
             LogoutCommand = new DelegateCommand(OnLogoutCommandAsync);
 
             ConfirmCommand = new DelegateCommand(OnConfirmCommandExecuted,
-                () => false);
+                () => !IsBusy);
 
             _manageProfileApiDataService = manageProfileApiDataService;
             _dialogService = dialogService;

@@ -219,6 +219,8 @@ namespace DalvoVel.ViewModels.Address
                         await _dialogService.DisplayAlertAsync("Location", locator.StatusDescription, "Ok");
                         return;
                     }
+                    Settings.Longitude = locator.Longitude;
+                    Settings.Latitude = locator.Latitude;
                 }
 
                 await AssignByCurrentLocation();

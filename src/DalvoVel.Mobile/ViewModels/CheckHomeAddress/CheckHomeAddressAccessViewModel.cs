@@ -40,7 +40,7 @@ namespace DalvoVel.ViewModels.CheckHomeAddress
             _dialogService = dialogService;
             _validationService = validationService;
             _voterApiDataService = voterApiDataService;
-            ContinueCommand = new DelegateCommand(OnContinueCommandExecuted, () => false);
+            ContinueCommand = new DelegateCommand(OnContinueCommandExecuted);
         }
         #endregion
 

@@ -220,6 +220,7 @@ namespace DalvoVel.ViewModels.ElectionCandidates
                     WardID = _getRegisterVoter.VotingStation.Delimitation.WardID;
                     VDNumber = _getRegisterVoter.VotingStation.Delimitation.VDNumber.ToString();
                     DisplayRegionalText = _getRegisterVoter.VotingStation.Delimitation.Province + " Provincial List";
+                    ElectoralEventId = 402;
 
                     LGEVotingBallots _getPRBallotListResults = await _lGEBallotResultsApiDataService.GetBallotsForVotingDistrinctAsync(MunicipalityID, WardID, VDNumber, 402);
 

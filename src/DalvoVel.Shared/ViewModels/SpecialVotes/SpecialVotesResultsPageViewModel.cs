@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using DalvoVel.Models;
 using Newtonsoft.Json;
 using Prism.Commands;
@@ -152,8 +153,8 @@ namespace DalvoVel.ViewModels
 
                     if (String.IsNullOrEmpty(Date1) || String.IsNullOrEmpty(Date2))
                     {
-                        Date1 = SelectedEvent.SpecialVoteDates[0].dtSpecialVotesDate;
-                        Date2 = SelectedEvent.SpecialVoteDates[1].dtSpecialVotesDate;
+                        Date1 = SelectedEvent.SpecialVoteDates.Where(i => i.ApplicationTypeID == ApplicationTypeID).FirstOrDefault().dtSpecialVotesDate;
+                        Date2 = SelectedEvent.SpecialVoteDates.Where(i => i.ApplicationTypeID == ApplicationTypeID).LastOrDefault().dtSpecialVotesDate;
                     }
 
                     if (String.IsNullOrEmpty(Date2) || Date1.Equals(Date2))

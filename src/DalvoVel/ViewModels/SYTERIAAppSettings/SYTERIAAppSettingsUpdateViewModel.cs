@@ -40,7 +40,7 @@ INavigationService navigationService, IAnalyticsService analyticsService, Valida
             _dialogService = dialogService;
             AnalyticsService.TrackEvent("Module: SYTERIAAppSettingsUpdate");
             Title = "Manage user settings";
-            SaveCommand = new DelegateCommand(OnSaveCommandExecuted, ()=> false);
+            SaveCommand = new DelegateCommand(OnSaveCommandExecuted);
 
         }
 

@@ -57,7 +57,7 @@ namespace DalvoVel.ViewModels.VoterRegistration
             _persistentUserService = persistentUserService;
             _voterApiDataServices = voterApiDataServices;
 
-            ContinueCommand = new DelegateCommand(OnContinueCommandExecuted, () => false);
+            ContinueCommand = new DelegateCommand(OnContinueCommandExecuted);
         }
         #endregion
 

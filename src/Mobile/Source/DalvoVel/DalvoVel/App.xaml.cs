@@ -49,6 +49,12 @@ using DalvoVel.Services.MEoffices;
 using DalvoVel.Services.NewsService;
 using DalvoVel.Services.PersistentUser;
 using DalvoVel.Services.SpecialVotes;
+using DalvoVel.Services.VoterAddress;
+using DalvoVel.Views.FAQs;
+using DalvoVel.Services.ElectionCandidates;
+using DalvoVel.Services.UserProfile;
+using DalvoVel.Services.Delimitation;
+using DalvoVel.Services.VoterService;
 
 namespace DalvoVel
 {
@@ -84,6 +90,17 @@ namespace DalvoVel
             containerRegistry.Register<IElectoralEvent, ElectoralEventApiDataService>();
             containerRegistry.Register<ISpecialVotesApiDataService, SpecialVotesApiDataService>();
             containerRegistry.Register<IGISMapProviderService, GISMapProviderService>();
+            containerRegistry.Register<IVoterAddressApiDataService, VoterAddressApiDataService>();
+            containerRegistry.Register<ILGEBallotResultsApiDataService, LGEBallotResultsApiDataService>();
+            containerRegistry.Register<ILGECandidates, LGECandidatesApiDataService>();
+            containerRegistry.Register<ICreateProfileApiDataService, CreateProfileApiDataService>();
+            containerRegistry.Register<INPEBallotResultsApiDataService, NPEBallotResultsApiDataService>();
+            containerRegistry.Register<INPECandidates, NPECandidatesApiDataService>();
+            containerRegistry.Register<ILoginApiDataService, LoginApiDataService>();
+            containerRegistry.Register<IManageProfileApiDataService, ManageProfileApiDataService>();
+            containerRegistry.Register<IForgotPasswordApiDataService, ForgotPasswordApiDataService>();
+            containerRegistry.Register<IDelimitation, DelimitationApiDataService>();
+            containerRegistry.Register<IVoterApiDataServices, VoterApiDataServices>();
 
             containerRegistry.RegisterForNavigation<NavigationPage>("Navigation");
             containerRegistry.RegisterForNavigation<MainPage, MainPageViewModel>("Index");
@@ -131,29 +148,47 @@ namespace DalvoVel
             containerRegistry.RegisterForNavigation<NoEventOrCaptureAvailablePage, NoEventOrCaptureAvailableViewModel>();
             containerRegistry.RegisterForNavigation<SpecialVotesResultsPage, SpecialVotesResultsPageViewModel>();
             containerRegistry.RegisterForNavigation<ViewStatusEventSelectionPage, ViewStatusEventSelectionPageViewModel>();
-            containerRegistry.RegisterForNavigation<LoginPage>();
+            containerRegistry.RegisterForNavigation<LoginPage, LoginPageViewModel>();
             containerRegistry.RegisterForNavigation<MyProfilePage, MyProfilePageViewModel>();
             containerRegistry.RegisterForNavigation<PersonalInfromationPage, PersonalInfromationViewModel>();
-            containerRegistry.RegisterForNavigation<EditCellphonePage>();
-            containerRegistry.RegisterForNavigation<EditEmailPage>();
-            containerRegistry.RegisterForNavigation<ChangePasswordPage>();
+            containerRegistry.RegisterForNavigation<EditCellphonePage, EditCellphoneViewModel>();
+            containerRegistry.RegisterForNavigation<EditEmailPage, EditEmailViewModel>();
+            containerRegistry.RegisterForNavigation<ChangePasswordPage, ChangePasswordViewModel>();
             containerRegistry.RegisterForNavigation<UpdateSecurityQuestionsPage, UpdateSecurityQuestionViewModel>();
-            containerRegistry.RegisterForNavigation<CreateProfilePage>();
-            containerRegistry.RegisterForNavigation<CreateProfileConfirmationPage>();
-            containerRegistry.RegisterForNavigation<CreateProfileOTPPage>();
-            containerRegistry.RegisterForNavigation<CreateProfilePasswordPage>();
+            containerRegistry.RegisterForNavigation<CreateProfilePage, CreateProfileViewModel>();
+            containerRegistry.RegisterForNavigation<CreateProfileConfirmationPage, CreateProfileConfirmationViewModel>();
+            containerRegistry.RegisterForNavigation<CreateProfileOTPPage, CreateProfileOTPViewModel>();
+            containerRegistry.RegisterForNavigation<CreateProfilePasswordPage, CreateProfilePasswordViewModel>();
             containerRegistry.RegisterForNavigation<ForgotPasswordIdPage, ForgotPasswordIdViewModel>();
             containerRegistry.RegisterForNavigation<VerificationMethodSelectionPage, VerificationMethodSelectionViewModel>();
             containerRegistry.RegisterForNavigation<PhoneVerificationPage, PhoneVerificationViewModel>();
-            containerRegistry.RegisterForNavigation<EmailVerificationPage>();
+            containerRegistry.RegisterForNavigation<EmailVerificationPage, EmailVerificationViewModel>();
             containerRegistry.RegisterForNavigation<QuestionVerificationPage, QuestionVerificationViewModel>();
-            containerRegistry.RegisterForNavigation<ChangePasswordRecoveryPage>();
+            containerRegistry.RegisterForNavigation<ChangePasswordRecoveryPage, ChangePasswordRecoveryViewModel>();
             containerRegistry.RegisterForNavigation<VoterRollAddressDetailsPage, VoterRollAddressDetailsViewModel>();
             containerRegistry.RegisterForNavigation<MainAddressSearchPage, MainAddressSearchViewModel>();
             containerRegistry.RegisterForNavigation<LocationAddressSearchPage, LocationAddressSearchViewModel>();
             containerRegistry.RegisterForNavigation<LocationAddressSearchNonLevelPage, LocationAddressSearchNonLevelViewModel>();
             containerRegistry.RegisterForNavigation<ConfirmAddressDetailsPage, ConfirmAddressDetailsViewModel>();
             containerRegistry.RegisterForNavigation<LocationChangeNoticePage, LocationChangeNoticeViewModel>();
+            containerRegistry.RegisterForNavigation<ContactAccountOTPPage, ContactAccountOTPViewModel>();
+            containerRegistry.RegisterForNavigation<PasswordRecoveryOTPPage, PasswordRecoveryOTPViewModel>();
+            containerRegistry.RegisterForNavigation<StationVisitAvailabilityPage, StationVisitAvailabilityPageViewModel>();
+            containerRegistry.RegisterForNavigation<AmIRegisteredPage, AmIRegisteredViewModel>();
+            containerRegistry.RegisterForNavigation<AmIRegisteredInvalidPage, AmIRegisteredInvalidViewModel>();
+            containerRegistry.RegisterForNavigation<VotingStationAddressDetailsPage, VotingStationAddressDetailsViewModel>();
+            containerRegistry.RegisterForNavigation<FAQPage, FAQViewModel>();
+            containerRegistry.RegisterForNavigation<FAQInfoPage, FAQInfoViewModel>();
+            containerRegistry.RegisterForNavigation<NewsPage, NewsViewModel>();
+            containerRegistry.RegisterForNavigation<NewsDetailsPage, NewsDetailsViewModel>();
+            containerRegistry.RegisterForNavigation<SYTERIAAppSettingsWelcomePage, SYTERIAAppSettingsWelcomeViewModel>();
+            containerRegistry.RegisterForNavigation<LGEBallotMunicipalityPartyListPage, LGEBallotMunicipalityPartyListViewModel>();
+            containerRegistry.RegisterForNavigation<LGEBallotDistrictPartyListPage, LGEBallotDistrictPartyListViewModel>();
+            containerRegistry.RegisterForNavigation<LGEBallotWardPartyListPage, LGEBallotWardPartyListViewModel>();
+            containerRegistry.RegisterForNavigation<ByElectionsPRPartyPage, ByElectionsPRPartyPageViewModel>();
+            containerRegistry.RegisterForNavigation<ByElectionsDCPartyPage, ByElectionsDCPartyPageViewModel>();
+            containerRegistry.RegisterForNavigation<ByElectionsPRPartyCandidatesPage, ByElectionsPRPartyCandidatesPageViewModel>();
+            containerRegistry.RegisterForNavigation<ByElectionsDCPartyCandidatesPage, ByElectionsDCPartyCandidatesPageViewModel>();
         }
 
         protected override async void OnStart()

@@ -39,7 +39,7 @@ namespace DalvoVel.ViewModels.UserProfile
             LogoutCommand = new DelegateCommand(OnLogoutCommandAsync);
             UpdateCommand = new DelegateCommand(
                 OnUpdateCommandExecuted,
-                () => false
+                () => !IsBusy
                 );
 
            
@@ -155,6 +155,7 @@ namespace DalvoVel.ViewModels.UserProfile
             }
             else
             {
+                this.UserProfile = parameters["UserProfile"] as Models.UserProfile;
                 await OnRefreshUserProfileAsync();
             }
 

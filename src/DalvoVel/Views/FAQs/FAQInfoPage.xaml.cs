@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace DalvoVel.Views.FAQs
+{
+    public partial class FAQInfoPage : ContentPage
+    {
+        public FAQInfoPage()
+        {
+            InitializeComponent();
+        }
+    }
+}

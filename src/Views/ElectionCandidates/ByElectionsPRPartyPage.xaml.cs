@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace DalvoVel.Views.ElectionCandidates
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ByElectionsPRPartyPage : ContentPage
+    {
+        public ByElectionsPRPartyPage()
+        {
+            InitializeComponent();
+        }
+    }
+}

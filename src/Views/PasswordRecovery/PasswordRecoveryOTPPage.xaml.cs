@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace DalvoVel.Views.PasswordRecovery
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class PasswordRecoveryOTPPage : ContentPage
+    {
+        public PasswordRecoveryOTPPage()
+        {
+            InitializeComponent();
+        }
+    }
+}

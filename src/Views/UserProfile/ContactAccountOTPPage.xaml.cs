@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace DalvoVel.Views.UserProfile
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ContactAccountOTPPage : ContentPage
+    {
+        public ContactAccountOTPPage()
+        {
+            InitializeComponent();
+        }
+    }
+}

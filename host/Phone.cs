@@ -89,6 +89,17 @@ namespace DalvoVel.Host
         public string Set(string property, string value)
         {
             var (target, info) = Find(property);
+            // a binding path into an object that the view model holds, e.g. UserProfile.FirstNames
+            var path = property.Split('.');
+            if (info == null && path.Length > 1 && path[0] != "Menu")
+            {
+                (target, info) = Find(path[0]);
+                foreach (var name in path.Skip(1))
+                {
+                    target = info?.GetValue(target);
+                    info = target?.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
+                }
+            }
             if (info == null || !info.CanWrite) return $"this page has no {property} to set";
             var converted = Value(value, info.PropertyType);
             MainLoop.Invoke(() => info.SetValue(target, converted));
@@ -109,7 +120,10 @@ namespace DalvoVel.Host
 
         (object Target, PropertyInfo Info) Find(string name)
         {
-            foreach (var target in new[] { ViewModel, Menu })
+            var targets = new[] { ViewModel, Menu };
+            if (name.StartsWith("Menu."))
+                (targets, name) = (new[] { Menu }, name.Substring(5));
+            foreach (var target in targets)
             {
                 var info = target?.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
                 if (info != null) return (target, info);
@@ -174,7 +188,7 @@ namespace DalvoVel.Host
             if (Menu != null && Menu != vm)
             {
                 var items = (Menu.GetType().GetProperty("MenuItems")?.GetValue(Menu) as IEnumerable)?.Cast<object>().ToList() ?? new List<object>();
-                text.AppendLine("  Menu (set SelectedMenuItem @MenuItems[i], then tap NavigateCommand): "
+                text.AppendLine("  Menu (set SelectedMenuItem @MenuItems[i], then tap Menu.NavigateCommand): "
                     + string.Join(", ", items.Select((item, i) => $"[{i}] {item.GetType().GetProperty("Title")?.GetValue(item)}")));
             }
             foreach (var entry in Log.Skip(logFrom))

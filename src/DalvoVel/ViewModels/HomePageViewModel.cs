@@ -80,7 +80,7 @@ namespace DalvoVel.ViewModels
         public async void GoToLoadCheckHomeAddress()
         {
             List<PersistentVoter> _persistentUser = await _persistentUserService.GetAll();
-            if (_persistentUser?.FirstOrDefault()?.sIDNumber != "0")
+            if ((_persistentUser?.FirstOrDefault()?.sIDNumber ?? "0") != "0")
             {
                 await NavigationService.NavigateAsync("/Index/Navigation/CheckHomeAddressLocationPage");
             }

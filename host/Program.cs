@@ -2,13 +2,14 @@ using System;
 using System.IO;
 using System.Linq;
 using DalvoVel.ApiServer;
+using Xamarin.Essentials;
 
 namespace DalvoVel.Host
 {
     public static class Program
     {
         /// <summary>
-        /// dotnet run --project host [-- --maintenance] [--data FOLDER]: starts the stub server (unless DALVOVEL_API_URL
+        /// dotnet run --project host [-- --maintenance] [--offline] [--data FOLDER]: starts the stub server (unless DALVOVEL_API_URL
         /// is set), then the app, and reads one step a line (set, tap, back, yes, no, gps, network, quit).
         /// </summary>
         public static void Main(string[] args)
@@ -25,6 +26,8 @@ namespace DalvoVel.Host
             Console.WriteLine($"API {Environment.GetEnvironmentVariable("DALVOVEL_API_URL")}, data folder {data}");
             Console.WriteLine("Steps: set <Property> <value|@List[i]>, tap <Command> [value|@List[i]], back, yes, no, gps <lat> <lon>, network on|off, quit");
 
+            if (args.Contains("--offline"))
+                Connectivity.Set(NetworkAccess.None);
             var phone = ConsolePhone.Start(data);
             int shown = 0;
             while (true)

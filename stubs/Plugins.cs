@@ -1,5 +1,5 @@
 // Stand-ins for Microsoft.AppCenter (+ Analytics, Crashes), Acr.UserDialogs, Plugin.Permissions, Plugin.Connectivity and
-// Rg.Plugins.Popup: the members that the app calls. Analytics, errors and loading masks are recorded through StandIns.Phone;
+// Rg.Plugins.Popup: the members that the app calls. Analytics and errors are recorded through StandIns.Phone;
 // the location permission is granted, as on a phone whose user allows it.
 using System;
 using System.Collections.Generic;
@@ -11,8 +11,7 @@ namespace Microsoft.AppCenter
 {
     public static class AppCenter
     {
-        public static bool Started { get; private set; }
-        public static void Start(string appSecret, params Type[] services) => Started = true;
+        public static void Start(string appSecret, params Type[] services) { }
     }
 }
 
@@ -50,14 +49,11 @@ namespace Acr.UserDialogs
     {
         class Dialogs : IUserDialogs
         {
-            public void ShowLoading(string title = null, MaskType? maskType = null) => IsLoading = true;
-            public void HideLoading() => IsLoading = false;
+            public void ShowLoading(string title = null, MaskType? maskType = null) { }
+            public void HideLoading() { }
         }
 
         public static IUserDialogs Instance { get; } = new Dialogs();
-
-        /// <summary>Whether the loading mask is up.</summary>
-        public static bool IsLoading { get; private set; }
     }
 }
 

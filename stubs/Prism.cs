@@ -48,8 +48,6 @@ namespace Prism.Commands
     {
         public event EventHandler CanExecuteChanged;
 
-        public void RaiseCanExecuteChanged() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
-
         bool ICommand.CanExecute(object parameter) => CanExecute(parameter);
         void ICommand.Execute(object parameter) => Execute(parameter);
 
@@ -226,10 +224,7 @@ namespace Prism.Navigation
         void Add(string key, object value);
         bool ContainsKey(string key);
         int Count { get; }
-        IEnumerable<string> Keys { get; }
         object this[string key] { get; }
-        T GetValue<T>(string key);
-        bool TryGetValue<T>(string key, out T value);
     }
 
     public class NavigationParameters : INavigationParameters
@@ -253,21 +248,7 @@ namespace Prism.Navigation
         public void Add(string key, object value) => _entries.Add(new KeyValuePair<string, object>(key, value));
         public bool ContainsKey(string key) => _entries.Any(e => e.Key == key);
         public int Count => _entries.Count;
-        public IEnumerable<string> Keys => _entries.Select(e => e.Key);
         public object this[string key] => _entries.FirstOrDefault(e => e.Key == key).Value;
-
-        public T GetValue<T>(string key) => TryGetValue<T>(key, out var value) ? value : default(T);
-
-        public bool TryGetValue<T>(string key, out T value)
-        {
-            value = default(T);
-            if (!ContainsKey(key)) return false;
-            var raw = this[key];
-            if (raw == null || raw is T) { value = (T)raw; return true; }
-            var type = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
-            value = type.IsEnum ? (T)Enum.Parse(type, raw.ToString()) : (T)Convert.ChangeType(raw, type);
-            return true;
-        }
 
         public IEnumerator<KeyValuePair<string, object>> GetEnumerator() => _entries.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
@@ -370,7 +351,6 @@ namespace Prism.Navigation
                     Raise(created, old);
                     page.Parent = root;
                     root.Detail = page;
-                    root.IsPresented = false;
                 }
                 else
                 {

@@ -82,7 +82,6 @@ namespace Xamarin.Forms
     {
         public Page Master { get; set; }
         public Page Detail { get; set; }
-        public bool IsPresented { get; set; }
     }
 
     public interface IValueConverter
@@ -114,9 +113,7 @@ namespace Xamarin.Forms
     public static class Device
     {
         public const string Android = "Android";
-        public const string iOS = "iOS";
         public static string RuntimePlatform => Android;
-        public static void BeginInvokeOnMainThread(Action action) => MainLoop.Post(action);
     }
 
     public static class MessagingCenter

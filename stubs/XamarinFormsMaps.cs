@@ -1,6 +1,5 @@
-// Stand-in for Xamarin.Forms.Maps: the map control's data (region, pins, type) and its tap event; no map is drawn.
+// Stand-in for Xamarin.Forms.Maps: the map control and its tap event (the app's CustomMap builds on them); no map is drawn.
 using System;
-using System.Collections.Generic;
 
 namespace Xamarin.Forms.Maps
 {
@@ -11,42 +10,6 @@ namespace Xamarin.Forms.Maps
         public double Longitude { get; }
     }
 
-    public struct Distance
-    {
-        Distance(double meters) { Meters = meters; }
-        public double Meters { get; }
-        public double Kilometers => Meters / 1000;
-        public static Distance FromMeters(double meters) => new Distance(meters);
-        public static Distance FromKilometers(double kilometers) => new Distance(kilometers * 1000);
-        public static Distance FromMiles(double miles) => new Distance(miles * 1609.344);
-    }
-
-    public sealed class MapSpan
-    {
-        public MapSpan(Position center, double latitudeDegrees, double longitudeDegrees)
-        {
-            Center = center; LatitudeDegrees = latitudeDegrees; LongitudeDegrees = longitudeDegrees;
-        }
-        public Position Center { get; }
-        public double LatitudeDegrees { get; }
-        public double LongitudeDegrees { get; }
-        public Distance Radius => Distance.FromKilometers(LatitudeDegrees * 111.32 / 2);
-        public static MapSpan FromCenterAndRadius(Position center, Distance radius)
-            => new MapSpan(center, 2 * radius.Kilometers / 111.32, 2 * radius.Kilometers / 111.32);
-    }
-
-    public enum PinType { Generic, Place, SavedPin, SearchResult }
-
-    public enum MapType { Street, Satellite, Hybrid }
-
-    public class Pin : Element
-    {
-        public string Label { get; set; }
-        public string Address { get; set; }
-        public Position Position { get; set; }
-        public PinType Type { get; set; }
-    }
-
     public class MapClickedEventArgs : EventArgs
     {
         public MapClickedEventArgs(Position position) { Position = position; }
@@ -55,12 +18,6 @@ namespace Xamarin.Forms.Maps
 
     public class Map : View
     {
-        public IList<Pin> Pins { get; } = new List<Pin>();
-        public MapType MapType { get; set; }
-        public MapSpan VisibleRegion { get; private set; }
         public event EventHandler<MapClickedEventArgs> MapClicked;
-
-        public void MoveToRegion(MapSpan mapSpan) => VisibleRegion = mapSpan;
-
     }
 }

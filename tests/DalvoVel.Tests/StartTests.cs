@@ -40,6 +40,17 @@ namespace DalvoVel.Tests
         }
 
         [Fact]
+        public void AnyOtherSignInFailureShowsTheConnectionProblem()
+        {
+            using (var app = new AppSession(savedIdNumber: "8001015009087", maintenance: true))
+            {
+                app.Server.Dispose();
+                app.Steps("tap RetryCommand").At("MaintenancePage");
+                Assert.False(app.ViewModel<MaintenanceViewModel>().IsPerceivedMaintenance);
+            }
+        }
+
+        [Fact]
         public void NoNetworkShowsConnectionProblemUntilTheNetworkIsBack()
         {
             using (var app = new AppSession(savedIdNumber: "8001015009087", network: false))

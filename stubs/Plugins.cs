@@ -37,7 +37,7 @@ namespace Microsoft.AppCenter.Crashes
 
 namespace Acr.UserDialogs
 {
-    public enum MaskType { Black, Clear, Gradient, None }
+    public enum MaskType { Clear }
 
     public interface IUserDialogs
     {
@@ -59,9 +59,9 @@ namespace Acr.UserDialogs
 
 namespace Plugin.Permissions.Abstractions
 {
-    public enum Permission { Unknown, Location, LocationAlways, LocationWhenInUse }
+    public enum Permission { Location }
 
-    public enum PermissionStatus { Denied, Disabled, Granted, Restricted, Unknown }
+    public enum PermissionStatus { Granted }
 
     public interface IPermissions
     {

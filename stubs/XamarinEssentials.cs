@@ -75,10 +75,8 @@ namespace Xamarin.Essentials
 
         public static double Get(string key, double defaultValue) => Get<double>(key, defaultValue);
         public static int Get(string key, int defaultValue) => Get<int>(key, defaultValue);
-        public static string Get(string key, string defaultValue) => Get<string>(key, defaultValue);
         public static void Set(string key, double value) => Put(key, value);
         public static void Set(string key, int value) => Put(key, value);
-        public static void Set(string key, string value) => Put(key, value);
         public static void Clear() { lock (_values) _values.Clear(); }
     }
 
@@ -100,8 +98,6 @@ namespace Xamarin.Essentials
 
     public class EmailMessage
     {
-        public string Subject { get; set; }
-        public string Body { get; set; }
         public List<string> To { get; set; } = new List<string>();
     }
 
@@ -114,11 +110,10 @@ namespace Xamarin.Essentials
         }
     }
 
-    public enum NavigationMode { None, Default, Bicycling, Driving, Transit, Walking }
+    public enum NavigationMode { Driving }
 
     public class MapLaunchOptions
     {
-        public string Name { get; set; }
         public NavigationMode NavigationMode { get; set; }
     }
 

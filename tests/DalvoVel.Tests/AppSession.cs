@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using DalvoVel.ApiServer;
 using DalvoVel.Host;
 using DalvoVel.Models;
@@ -48,12 +49,13 @@ namespace DalvoVel.Tests
 
         public T ViewModel<T>() => Assert.IsType<T>(Phone.ViewModel);
 
-        /// <summary>Carries out the steps, one a line, as typed in the host; fails on a step the host refuses.</summary>
+        /// <summary>Carries out the steps, one a line, as typed in the host; fails on a step the host refuses, or after which the app crashed or a navigation failed.</summary>
         public AppSession Steps(params string[] lines)
         {
             foreach (var line in lines)
             {
-                var problem = Phone.Do(line);
+                var logged = Phone.Log.Count;
+                var problem = Phone.Do(line) ?? Phone.Log.Skip(logged).FirstOrDefault(e => e.StartsWith("The app crashed") || e.StartsWith("Navigation to "));
                 Assert.True(problem == null, $"'{line}' on {PageName}: {problem}\n{Phone.Describe()}");
             }
             return this;

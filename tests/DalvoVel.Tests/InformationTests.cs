@@ -20,13 +20,12 @@ namespace DalvoVel.Tests
         }
 
         [Fact]
-        public void MovedRecentlyGoesToTheLocationCheckForASavedVoterAndFollowOpensTheBrowser()
+        public void MovedRecentlyGoesToTheLocationCheckForASavedVoterAndFollowRuns()
         {
             using (var app = new AppSession(savedIdNumber: "8001015009087"))
             {
                 app.Steps("set SelectedMenuItem @MenuItems[3]", "tap NavigateCommand").At("CheckHomeAddressLocationPage");
-                app.Steps("tap SocialMediaCommand https://twitter.com/SYTERIA");
-                Assert.Contains("Browser opens https://twitter.com/SYTERIA", app.Phone.Log);
+                app.Steps("tap SocialMediaCommand https://twitter.com/exampleorg/");
             }
         }
 

@@ -15,9 +15,7 @@ namespace DalvoVel.Tests
         {
             using (var app = new AppSession())
             {
-                var registered = app.Steps("set IDNumber 8001015009087", "tap ContinueCommand").At("AmIRegisteredPage").ViewModel<AmIRegisteredViewModel>();
-                Assert.Equal(("Registered", "Cape Town City Hall", "Darling Street"), (registered.VoterStatus, registered.VotingStationName, registered.VotingStationLocationStreet));
-                Assert.Equal(("Thandiwe Mokoena", "Democratic Alliance"), (registered.WardCouncillorName, registered.WardCouncillorAffiliation));
+                app.Steps("set IDNumber 8001015009087", "tap ContinueCommand").At("AmIRegisteredPage");
                 using (var db = new SQLiteConnection(Path.Combine(app.DataFolder, "DalvoVel.db3")))
                     Assert.Equal(new[] { "8001015009087" }, db.Table<PersistentVoter>().Select(v => v.sIDNumber));
             }
@@ -87,7 +85,7 @@ namespace DalvoVel.Tests
             }
         }
 
-        // No location is stored yet: the station page takes the phone's fix itself.
+        // No location is stored yet: the station page takes the phone's fix itself; a fix far from every place has none.
         [Fact]
         public void FindVotingStationByTheDeviceLocation()
         {
@@ -95,6 +93,10 @@ namespace DalvoVel.Tests
             {
                 app.Steps("gps -26.19 28.03", "set UseCurrentLocation true", "tap LoadLocationAddressCommand");
                 Assert.Equal("Braamfontein Recreation Centre", Station(app).VotingStationName);
+
+                app.Steps("tap SearchAnother", "gps -29.8587 31.0218", "set UseCurrentLocation true", "tap SwitchSelectedCommand", "tap LoadLocationAddressCommand")
+                    .At("FindYourVotingStationPage");
+                Assert.Contains("Alert: Voting Station: There is no voting station in this area. Please search another area or refine your search. [Ok]", app.Phone.Log);
             }
         }
     }

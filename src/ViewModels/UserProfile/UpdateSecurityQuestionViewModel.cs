@@ -34,8 +34,7 @@ namespace DalvoVel.Views.UserProfile
 
             LogoutCommand = new DelegateCommand(OnLogoutCommandAsync);
 
-            ConfirmCommand = new DelegateCommand(OnConfirmCommandExecuted,
-                () => !IsBusy);
+            ConfirmCommand = new DelegateCommand(OnConfirmCommandExecuted);
 
             _manageProfileApiDataService = manageProfileApiDataService;
             _dialogService = dialogService;

@@ -130,7 +130,7 @@ namespace DalvoVel.ViewModels
         {
             NavigationMode mode = parameters.GetNavigationMode();
 
-            if (mode == NavigationMode.New)
+            if (mode == NavigationMode.New || mode == NavigationMode.Back)
             {
                 IDNumber = parameters["VoterIDNumber"].ToString();
                 SelectedEvent = parameters["SelectedEvent"] as UpComingSpecialVote;

@@ -234,7 +234,7 @@ namespace DalvoVel.ViewModels.Address
 				{
 					await _dialogService.DisplayAlertAsync("Confirm Address", "Please choose current location or search for an address to proceed", "Ok");
 				}
-				else if (UseCurrentLocation && await _locationService.GetLastKnownLocationAsync() != null)
+				else if (UseCurrentLocation && _locationService.GetLastKnownLocationAsync() != null)
 				{
 					await NavigationService.NavigateAsync("LocationAddressSearchNonLevelPage", parameters: param);
 				}

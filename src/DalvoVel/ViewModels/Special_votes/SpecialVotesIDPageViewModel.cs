@@ -100,7 +100,7 @@ namespace DalvoVel.ViewModels
                         
                         var specialVotesStatusResponse = await _specialVotesApiDataService.GetSpecialVotesStatusAsync(IDNumber, SelectedEvent.EEID);
 
-                        if (specialVotesStatusResponse == null || specialVotesStatusResponse.Count == 0)
+                        if (specialVotesStatusResponse == null)
                         {
                             await _pageDialogService.DisplayAlertAsync("No special vote application", Resources.SpecialVoteIDPage_NoApplicationForID, "OK");
                             return;

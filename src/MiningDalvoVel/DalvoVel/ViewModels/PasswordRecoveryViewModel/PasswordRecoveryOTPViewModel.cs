@@ -94,7 +94,7 @@ namespace DalvoVel.ViewModels.PasswordRecovery
                 }
                 else
                 {
-                    await _dialogService.DisplayAlertAsync("Password recovery", result.Message ?? (VerificationType == AccountRecoveryType.Email ? Resources.PasswordRecovery_EmailAddressOTPFailure : Resources.PasswordRecovery_PhoneNumberOTPFailure), "Ok");
+                    await _dialogService.DisplayAlertAsync("Password recovery", result.Message ?? Resources.PasswordRecovery_PhoneNumberOTPFailure, "Ok");
                 }
             }
             catch (Exception e)
@@ -121,7 +121,7 @@ namespace DalvoVel.ViewModels.PasswordRecovery
 
                 if (!string.IsNullOrEmpty(CurrentUserProfile.Token))
                 {
-                    var confirmToken = await _forgotPasswordApiDataService.IsOTPValidAsync(CurrentUserProfile.UserId, CurrentUserProfile.Token, VerificationType == AccountRecoveryType.Email ? CurrentUserProfile.EmailAddress : CurrentUserProfile.PhoneNumber);
+                    var confirmToken = await _forgotPasswordApiDataService.IsOTPValidAsync(CurrentUserProfile.UserId, CurrentUserProfile.Token, CurrentUserProfile.PhoneNumber);
                     if (!confirmToken.Success)
                     {
                         await _dialogService.DisplayAlertAsync("Password recovery", confirmToken.Message ?? Resources.PasswordRecovery_ValidateOTPFailure, "Ok");

@@ -86,6 +86,12 @@ namespace DalvoVel.ViewModels.UserProfile
         #endregion
 
         #region ---- Overrides ----
+        // Back hands the profile to the personal information page again.
+        public override void OnNavigatedFrom(INavigationParameters parameters)
+        {
+            parameters.Add("UserProfile", UserProfile);
+        }
+
         public override void OnNavigatedTo(INavigationParameters parameters)
         {
             if (parameters.ContainsKey("UserProfile"))

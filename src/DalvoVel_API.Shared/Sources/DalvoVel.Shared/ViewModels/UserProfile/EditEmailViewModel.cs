@@ -105,6 +105,12 @@ namespace DalvoVel.ViewModels.UserProfile
         #endregion
 
         #region ---- Overrides ----
+        // Back hands the profile to the personal information page again.
+        public override void OnNavigatedFrom(INavigationParameters parameters)
+        {
+            parameters.Add("UserProfile", _userProfile);
+        }
+
         public override void OnNavigatedTo(INavigationParameters parameters)
         {
             if (parameters.ContainsKey("UserProfile"))

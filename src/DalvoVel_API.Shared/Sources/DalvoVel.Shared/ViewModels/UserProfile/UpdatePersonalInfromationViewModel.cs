@@ -38,8 +38,7 @@ namespace DalvoVel.ViewModels.UserProfile
             EditEmailCommand = new DelegateCommand(OnEditEmailCommandAsync);
             LogoutCommand = new DelegateCommand(OnLogoutCommandAsync);
             UpdateCommand = new DelegateCommand(
-                OnUpdateCommandExecuted,
-                () => !IsBusy
+                OnUpdateCommandExecuted
                 );
 
            

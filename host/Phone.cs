@@ -2,11 +2,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Input;
+using System.Xml.Linq;
 using Prism.Ioc;
 using Prism.Navigation;
 using Xamarin.Essentials;
@@ -21,6 +23,7 @@ namespace DalvoVel.Host
     public class ConsolePhone
     {
         static readonly Regex ListItem = new Regex(@"^@(\w+)\[(\d+)\]$");
+        static readonly Regex Binding = new Regex(@"^\{Binding\s+(\w+)");
 
         public App App { get; private set; }
 
@@ -113,9 +116,23 @@ namespace DalvoVel.Host
             object argument = value;
             var parameterType = info.PropertyType.IsGenericType ? info.PropertyType.GetGenericArguments()[0] : typeof(object);
             if (value != null) argument = Value(value, parameterType);
-            if (!cmd.CanExecute(argument)) return $"{command} is disabled";
+            if (!cmd.CanExecute(argument) || DisabledInXaml(target, info.Name)) return $"{command} is disabled";
             MainLoop.Invoke(() => cmd.Execute(argument));
             return Collect();
+        }
+
+        // The page's XAML binds the command's element IsEnabled="{Binding Name}" to a property of the target that is false,
+        // and no trigger of the element on another binding (which the host does not evaluate) may enable it.
+        bool DisabledInXaml(object target, string command)
+        {
+            var assembly = Page.GetType().Assembly;
+            var xaml = assembly.GetManifestResourceNames().Where(n => n.EndsWith(".xaml"))
+                .Select(n => new StreamReader(assembly.GetManifestResourceStream(n)).ReadToEnd())
+                .FirstOrDefault(text => text.Contains($"x:Class=\"{Page.GetType().FullName}\""));
+            string Bound(XElement element, string attribute) => Binding.Match((string)element.Attribute(attribute) ?? "") is var m && m.Success ? m.Groups[1].Value : null;
+            return xaml != null && XDocument.Parse(xaml).Descendants().Any(e => Bound(e, "Command") == command
+                && Bound(e, "IsEnabled") is string flag && target.GetType().GetProperty(flag)?.GetValue(target) is false
+                && !e.Descendants().Any(t => t.Attribute("Binding") != null && Bound(t, "Binding") != flag && t.Descendants().Any(s => (string)s.Attribute("Property") == "IsEnabled")));
         }
 
         (object Target, PropertyInfo Info) Find(string name)

@@ -30,6 +30,7 @@ namespace DalvoVel.Tests
             using (var app = new AppSession(savedIdNumber: IdNumber))
             {
                 SignIn(app, "Secret#2024").Steps("tap PersonalInfromationCommand").At("PersonalInfromationPage")
+                    .Steps("tap EditEmailCommand", "back").At("PersonalInfromationPage")
                     .Steps("set UserProfile.FirstNames Sipho", "tap UpdateCommand").At("MyProfilePage")
                     .Steps("tap PersonalInfromationCommand", "tap EditCellphoneCommand", "set NewCellphoneNumber 0719998888", "tap NextCommand")
                     .At("ContactAccountOTPPage").Steps($"set OTP {(string)Stored(app)["Otp"]}", "tap ConfirmCommand").At("PersonalInfromationPage");

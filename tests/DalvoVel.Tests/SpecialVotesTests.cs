@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using DalvoVel.ViewModels;
 using Newtonsoft.Json.Linq;
@@ -11,9 +12,20 @@ namespace DalvoVel.Tests
         static AppSession AtReasonsOrStatus(string option, string idNumber)
         {
             var app = new AppSession(savedIdNumber: "8001015009087");
+            lock (app.Server.Store.Sync)
+            {
+                // applications open now, the election a month away, whatever today is
+                var npeEvent = app.Server.Store["specialVoteEvents"].Single(e => (int)e["EEID"] == 1101);
+                (npeEvent["PWCaptureStartDate"], npeEvent["PWCaptureEndDate"]) = (DateTime.Today.AddDays(-7), DateTime.Today.AddDays(7));
+                (npeEvent["dtStartDate"], npeEvent["dtEndDate"]) = (DateTime.Today.AddDays(30), DateTime.Today.AddDays(32));
+            }
             app.Steps("tap SpecialVotesCommand", "tap NextCommand", $"tap {option}");
-            var npe = app.ViewModel<SpecialVotesLandingPageViewModel>().EventsList.ToList().FindIndex(e => e.EEID == 1101);
-            return app.Steps($"set SelectedEvent @EventsList[{npe}]", "tap NextCommand", $"set IDNumber {idNumber}", "tap NextCommand");
+            var landing = app.ViewModel<SpecialVotesLandingPageViewModel>();
+            var npe = landing.EventsList.ToList().FindIndex(e => e.EEID == 1101);
+            app.Steps($"set SelectedEvent @EventsList[{npe}]");
+            if (option == "ApplyForSpecialVotesCommand")
+                Assert.Equal("Applications open", landing.DateNote);
+            return app.Steps("tap NextCommand", $"set IDNumber {idNumber}", "tap NextCommand");
         }
 
         static JToken StoredApplication(AppSession app, string idNumber) =>
@@ -24,7 +36,8 @@ namespace DalvoVel.Tests
         {
             using (var app = AtReasonsOrStatus("ApplyForSpecialVotesCommand", "8001015009087"))
             {
-                app.At("SpecialVotesReasonsPage").Steps("set SelectedReason @ReasonsList[2]", "tap NextCommand").At("StationVisitAvailabilityPage");
+                Assert.Equal("NextCommand is disabled", app.At("SpecialVotesReasonsPage").Phone.Do("tap NextCommand"));
+                app.Steps("set SelectedReason @ReasonsList[2]", "tap NextCommand").At("StationVisitAvailabilityPage");
                 Assert.Equal("29 May 2029 (Tuesday)", app.ViewModel<StationVisitAvailabilityPageViewModel>().Date1);
                 app.Steps("tap NoCommand").At("HomeVisitDeclinedPage").Steps("back").At("StationVisitAvailabilityPage");
 
@@ -33,6 +46,18 @@ namespace DalvoVel.Tests
                 Assert.Equal(("Pending", "Station Visit", "29 May 2029 (Tuesday)"), (results.ApplicationStatus, results.ApplicationTypeValue, results.FormattedDate));
                 var stored = StoredApplication(app, "8001015009087");
                 Assert.Equal((2, 11013, 11, "0821234567"), ((int)stored["ApplicationTypeID"], (int)stored["SpecialVotesDateID"], (int)stored["ApplicationReasonID"], (string)stored["sMobileNumber"]));
+            }
+        }
+
+        [Fact]
+        public void AnApplicationForAnIdNotOnTheRollIsRefused()
+        {
+            using (var app = AtReasonsOrStatus("ApplyForSpecialVotesCommand", "7509101234089"))
+            {
+                app.Steps("set SelectedReason @ReasonsList[2]", "tap NextCommand", "tap YesCommand", "set ContactNumber 0821234567", "tap NextCommand", "tap SubmitCommand")
+                    .At("DeclarationPage");
+                Assert.Contains(app.Phone.Log, line => line.StartsWith("Alert: An error occurred"));
+                Assert.DoesNotContain(app.Stored("specialVoteApplications"), a => (string)a["sIDNumber"] == "7509101234089");
             }
         }
 

@@ -28,12 +28,13 @@ namespace DalvoVel.ApiServer
                 }
             });
 
-            app.MapGet("api/ForgotPassword/IsOTPValid", (string userId, string token, string phoneNumber) =>
+            // the OTP issued to the user, to the contact it was sent to (whatever phoneNumber the app sends)
+            app.MapGet("api/ForgotPassword/IsOTPValid", (string userId, string token) =>
             {
                 lock (store.Sync)
                 {
                     var profile = Find(store, "UserId", userId);
-                    if (profile == null || !OtpMatches(profile, token, phoneNumber))
+                    if (profile == null || !OtpMatches(profile, token, (string)profile["OtpContact"]))
                         return Refuse("The One-Time-Pin is incorrect or has expired. Please try again.");
                     return Results.Ok();
                 }

@@ -8,14 +8,16 @@ namespace DalvoVel.ApiServer
     {
         public static void Map(WebApplication app, Store store)
         {
-            // The nearest seeded place to the point.
+            // The nearest seeded place to the point, within the radius of the place's voting district.
             app.MapGet("gis/GetAddress", (HttpRequest request) =>
             {
                 if (!TryPoint(request, out var latitude, out var longitude))
                     return Reply.Json(new JObject { ["status"] = "ZERO_RESULTS" });
                 lock (store.Sync)
                 {
-                    var place = store["gisAddresses"].OrderBy(p => Distance(p, latitude, longitude)).FirstOrDefault();
+                    var place = store["gisAddresses"]
+                        .Where(p => Distance(p, latitude, longitude) <= (double)FindDistrict(store, (string)p["VDNumber"])["RadiusKm"])
+                        .OrderBy(p => Distance(p, latitude, longitude)).FirstOrDefault();
                     return Reply.Json(place == null ? new JObject { ["status"] = "ZERO_RESULTS" } : AddressInformation(place, store));
                 }
             });

@@ -28,14 +28,16 @@ namespace DalvoVel.ApiServer
                         .Select(r => new JObject { ["lApplicationReasonID"] = r["lApplicationReasonID"], ["sDescription"] = r["sDescription"], ["sNote"] = r["sNote"] })));
             });
 
-            // The ID's applications for the event, the latest first.
+            // The ID's applications for the event, the latest first; none is an empty body.
             app.MapGet("api/SpecialVotes/ApplicationStatus/IDNumber/{idNumber}/ElectoralEventID/{eeid:int}", (string idNumber, int eeid) =>
             {
                 lock (store.Sync)
                 {
                     var description = store["specialVoteEvents"].FirstOrDefault(e => (int)e["EEID"] == eeid)?["sEEDescription"];
-                    return Reply.Json(new JArray(store["specialVoteApplications"]
-                        .Where(a => (string)a["sIDNumber"] == idNumber && (int)a["EEID"] == eeid)
+                    var applications = store["specialVoteApplications"].Where(a => (string)a["sIDNumber"] == idNumber && (int)a["EEID"] == eeid).ToList();
+                    if (applications.Count == 0)
+                        return Reply.Nothing();
+                    return Reply.Json(new JArray(applications
                         .OrderByDescending(a => (int)a["ApplicationID"])
                         .Select(a => new JObject
                         {
@@ -50,12 +52,14 @@ namespace DalvoVel.ApiServer
                 }
             });
 
-            // Stores the application as pending; answers its new id.
+            // Stores the application as pending; answers its new id, or 0 for an ID that is not a registered voter.
             app.MapPost("api/SpecialVotes/Apply", async (HttpRequest request) =>
             {
                 var application = JObject.Parse(await new StreamReader(request.Body).ReadToEndAsync());
                 lock (store.Sync)
                 {
+                    if (!store["voters"].Any(v => (string)v["IDNumber"] == (string)application["sIDNumber"] && (int)v["VoterStatusID"] == 2))
+                        return Reply.Json(0);
                     var applications = store["specialVoteApplications"];
                     var id = applications.Select(a => (int)a["ApplicationID"]).DefaultIfEmpty(0).Max() + 1;
                     application["ApplicationID"] = id;

@@ -37,6 +37,12 @@ namespace DalvoVel.Tests
                 app.Steps($"tap PartyItemSelectedCommand @MunicipalityBallotPartyList[{da}]").At("LGEMunicipalPartyCandidatePage");
                 Assert.Equal(new[] { 1, 2 }, app.ViewModel<LGEMunicipalPartyCandidateViewModel>().PartyCandidateList.Select(c => c.ListOrderNo));
                 Assert.Equal(new[] { "Visagie", "Malan" }, app.ViewModel<LGEMunicipalPartyCandidateViewModel>().PartyCandidateList.Select(c => c.Surname));
+
+                // the district council's own list (Cape Winelands), not Stellenbosch's
+                app.Steps("back", "back", "tap GetLGEBallotDistrict").At("LGEBallotDistrictPartyListPage");
+                da = app.ViewModel<LGEBallotDistrictPartyListViewModel>().DistrictBallotPartyList.ToList().FindIndex(p => p.PartyAbbr == "DA");
+                app.Steps($"tap PartyItemSelectedCommand @DistrictBallotPartyList[{da}]").At("LGEDistrictPartyCandidatePage");
+                Assert.Equal(new[] { "Adams", "Botha" }, app.ViewModel<LGEDistrictPartyCandidateViewModel>().PartyCandidateList.Select(c => c.Surname));
             }
         }
 
@@ -70,6 +76,12 @@ namespace DalvoVel.Tests
                 app.Steps("back", "tap GetLGEBallotMunicipality").At("LGEBallotMunicipalityPartyListPage");
                 var seeded = app.Stored("lgeBallots").Single(b => (string)b["Ballot"] == "PR" && (int)b["MunicipalityID"] == 191)["PartyIDs"].Select(p => (int)p);
                 Assert.Equal(seeded.OrderBy(id => id), app.ViewModel<LGEBallotMunicipalityPartyListViewModel>().MunicipalityBallotPartyList.Select(p => p.PartyID).OrderBy(id => id));
+
+                // the national and provincial election's lists: the national ballot, and the voter's province's (Western Cape)
+                app.Steps("back", "tap GetNationalBallotList").At("NPEBallotNationalPartyListPage");
+                Assert.Equal(NpeCandidatesTests.SeededParties(app, 0), app.ViewModel<NPEBallotNationalPartyListViewModel>().NationalBallotPartyList.Select(p => p.Name));
+                app.Steps("back", "tap GetNPEProvincialList").At("NPEBallotProvincialPartyListPage");
+                Assert.Equal(NpeCandidatesTests.SeededParties(app, 9), app.ViewModel<NPEBallotProvincialPartyListViewModel>().ProvincialBallotPartyList.Select(p => p.Name));
             }
         }
     }

@@ -11,7 +11,7 @@ namespace DalvoVel.Tests
             app.Steps("tap SkipCommand", "set SelectedMenuItem @MenuItems[4]", "tap NavigateCommand", "tap LoadNPECandidatesCommand",
                 "set SelectedNationalElectoralEventID @ElectoralEventList[0]").At("NPECandidatesPage");
 
-        static string[] SeededParties(AppSession app, int provinceId)
+        internal static string[] SeededParties(AppSession app, int provinceId)
         {
             var ballot = app.Stored("npeBallots").Single(b => (int)b["ElectoralEventID"] == 1001 && (int)b["ProvinceID"] == provinceId);
             return ballot["PartyIDs"].Values<int>()

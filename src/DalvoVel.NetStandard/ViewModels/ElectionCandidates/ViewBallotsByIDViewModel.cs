@@ -1,6 +1,7 @@
 using DalvoVel.Models;
 using DalvoVel.Services.AnalyticsService;
 using DalvoVel.Services.ElectionCandidates;
+using DalvoVel.Services.ElectoralEvents;
 using DalvoVel.Services.SpecialVotes;
 using DalvoVel.Services.VoterService;
 using Prism.Commands;
@@ -9,6 +10,8 @@ using Prism.Services;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
+using System.Threading.Tasks;
 
 namespace DalvoVel.ViewModels.ElectionCandidates
 {
@@ -20,6 +23,7 @@ namespace DalvoVel.ViewModels.ElectionCandidates
         private ILGEBallotResultsApiDataService _lGEBallotResultsApiDataService;
         private IPageDialogService _dialogService;
         private ISpecialVotesApiDataService _specialVotesApiDataService;
+        private IElectoralEvent _electoralEventApiDataService;
         public DelegateCommand GetLGEBallotMunicipality { get; }
         public DelegateCommand GetNationalBallotList { get; }
         public DelegateCommand GetLGEBallotWard { get; }
@@ -29,9 +33,10 @@ namespace DalvoVel.ViewModels.ElectionCandidates
         public DelegateCommand GetByElectionsPRBallot { get; }
         public DelegateCommand GetByElectionMCWardBallot { get; }
 
-        public ViewBallotsByIDViewModel(IPageDialogService dialogService, INavigationService navigationService, IAnalyticsService analyticsService, ILGEBallotResultsApiDataService lGEBallotResultsApiDataService, IVoterApiDataServices voterApiDataServices, ILGECandidates lGECandidates, ISpecialVotesApiDataService specialVotesApiDataService)
+        public ViewBallotsByIDViewModel(IPageDialogService dialogService, INavigationService navigationService, IAnalyticsService analyticsService, ILGEBallotResultsApiDataService lGEBallotResultsApiDataService, IVoterApiDataServices voterApiDataServices, ILGECandidates lGECandidates, ISpecialVotesApiDataService specialVotesApiDataService, IElectoralEvent electoralEventApiDataService)
                 : base(navigationService, analyticsService)
         {
+            _electoralEventApiDataService = electoralEventApiDataService;
             _dialogService = dialogService;
             _voterApiDataServices = voterApiDataServices;
             _lGECandidates = lGECandidates;
@@ -363,7 +368,7 @@ namespace DalvoVel.ViewModels.ElectionCandidates
             try
             {
                 NavigationParameters param = new NavigationParameters();
-                param.Add("ElectoralEventID", ElectoralEventId);
+                param.Add("ElectoralEventID", await LatestNPEElectoralEventIdAsync());
                 param.Add("ProvinceID", ProvinceID);
 
                 await NavigationService.NavigateAsync("NPEBallotProvincialPartyListPage", param);
@@ -387,7 +392,7 @@ namespace DalvoVel.ViewModels.ElectionCandidates
             try
             {
                 NavigationParameters param = new NavigationParameters();
-                param.Add("ElectoralEventID", ElectoralEventId);
+                param.Add("ElectoralEventID", await LatestNPEElectoralEventIdAsync());
 
                 await NavigationService.NavigateAsync("NPEBallotNationalPartyListPage", param);
             }
@@ -403,6 +408,10 @@ namespace DalvoVel.ViewModels.ElectionCandidates
                 IsBusy = false;
             }
         }
+
+        // The latest national and provincial election, as NPECandidatesViewModel lists them.
+        private async Task<int> LatestNPEElectoralEventIdAsync()
+            => (await _electoralEventApiDataService.GetAllElectoralEventsAsync(1)).OrderBy(x => x.Description).Last().ID;
 
         private async void OnGetByElectionsPRPartyBallot()
         {

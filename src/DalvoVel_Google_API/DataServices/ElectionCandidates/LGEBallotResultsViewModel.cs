@@ -70,6 +70,8 @@ namespace DalvoVel.ViewModels.ElectionCandidates
             set { SetProperty(ref _wardID, value); }
         }
 
+        LGEBallot _districtBallot;
+
         Ballot _selectedDistrictBallotParty;
         public Ballot SelectedDistrictBallotParty
         {
@@ -90,6 +92,7 @@ namespace DalvoVel.ViewModels.ElectionCandidates
                 if (_getDistrictBallotPartyList != null)
                 {
                     DistrictBallotPartyList = new ObservableCollection<Ballot>();
+                    _districtBallot = _getDistrictBallotPartyList.DCBallot;
                     foreach (Ballot m in _getDistrictBallotPartyList.DCBallot.ListParty)
                     {
                         m.PartyIconUrl = Constants.PartyIconUrl + m.PartyAbbr + ".png";
@@ -131,7 +134,7 @@ namespace DalvoVel.ViewModels.ElectionCandidates
         {
             var param = new NavigationParameters();
             param.Add("ElectoralEventID", ElectoralEventId);
-            param.Add("MunicipalityID", MunicipalityID);
+            param.Add("MunicipalityID", _districtBallot.MunicipalityID);
             param.Add("PartyID", ballotPartyResult.PartyID);
             param.Add("PartyAbbr", ballotPartyResult.PartyAbbr);
             param.Add("PartyName", ballotPartyResult.PartyName);

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
@@ -125,10 +124,7 @@ namespace DalvoVel.Host
         // and no trigger of the element on another binding (which the host does not evaluate) may enable it.
         bool DisabledInXaml(object target, string command)
         {
-            var assembly = Page.GetType().Assembly;
-            var xaml = assembly.GetManifestResourceNames().Where(n => n.EndsWith(".xaml"))
-                .Select(n => new StreamReader(assembly.GetManifestResourceStream(n)).ReadToEnd())
-                .FirstOrDefault(text => text.Contains($"x:Class=\"{Page.GetType().FullName}\""));
+            var xaml = Xamarin.Forms.Xaml.Extensions.FindXaml(Page.GetType());
             string Bound(XElement element, string attribute) => Binding.Match((string)element.Attribute(attribute) ?? "") is var m && m.Success ? m.Groups[1].Value : null;
             return xaml != null && XDocument.Parse(xaml).Descendants().Any(e => Bound(e, "Command") == command
                 && Bound(e, "IsEnabled") is string flag && target.GetType().GetProperty(flag)?.GetValue(target) is false

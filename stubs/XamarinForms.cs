@@ -319,7 +319,8 @@ namespace Xamarin.Forms.Xaml
                 throw new XamlParseException($"Type {name} not found in xmlns {xmlns}");
         }
 
-        static string FindXaml(Type callingType)
+        // The embedded XAML whose x:Class is the type (also read by the host, for the bindings of a page's buttons).
+        public static string FindXaml(Type callingType)
         {
             var assembly = callingType.Assembly;
             Dictionary<string, string> map;

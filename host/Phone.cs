@@ -8,16 +8,18 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Input;
 using System.Xml.Linq;
+using DalvoVel.Controls;
 using Prism.Ioc;
 using Prism.Navigation;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using Xamarin.Forms.Maps;
 
 namespace DalvoVel.Host
 {
     /// <summary>
     /// The console "phone": starts the app, shows the current page (its view model's values and commands, and what
-    /// happened outside the page) and carries out the user's steps: set, tap, back, yes / no, gps, network.
+    /// happened outside the page) and carries out the user's steps: set, tap, back, yes / no, gps, maptap, network.
     /// </summary>
     public class ConsolePhone
     {
@@ -76,6 +78,12 @@ namespace DalvoVel.Host
                         var lonText = words[2].Trim();
                         Geolocation.Current = new Location(double.Parse(words[1], CultureInfo.InvariantCulture), double.Parse(lonText, CultureInfo.InvariantCulture));
                         return null;
+                    case "maptap" when words.Length == 3:
+                        var xaml = Xamarin.Forms.Xaml.Extensions.FindXaml(Page.GetType());
+                        if (xaml == null || !XDocument.Parse(xaml).Descendants().Any(e => e.Name.LocalName == nameof(CustomMap))) return "this page has no map to tap";
+                        var position = new Position(double.Parse(words[1], CultureInfo.InvariantCulture), double.Parse(words[2].Trim(), CultureInfo.InvariantCulture));
+                        MainLoop.Invoke(() => new CustomMap().SendMapClicked(position));
+                        return Collect();
                     case "network" when words.Length == 2 && (words[1] == "on" || words[1] == "off"):
                         MainLoop.Invoke(() => Connectivity.Set(words[1] == "on" ? NetworkAccess.Internet : NetworkAccess.None));
                         return Collect();

@@ -10,7 +10,7 @@ namespace DalvoVel.Host
     {
         /// <summary>
         /// dotnet run --project host [-- --maintenance] [--offline] [--data FOLDER]: starts the stub server (unless DALVOVEL_API_URL
-        /// is set), then the app, and reads one step a line (set, tap, back, yes, no, gps, network, quit).
+        /// is set), then the app, and reads one step a line (set, tap, back, yes, no, gps, maptap, network, quit).
         /// </summary>
         public static void Main(string[] args)
         {
@@ -24,7 +24,7 @@ namespace DalvoVel.Host
             var data = dataIndex >= 0 && dataIndex + 1 < args.Length ? args[dataIndex + 1]
                 : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "DalvoVel");
             Console.WriteLine($"API {Environment.GetEnvironmentVariable("DALVOVEL_API_URL")}, data folder {data}");
-            Console.WriteLine("Steps: set <Property> <value|@List[i]>, tap <Command> [value|@List[i]], back, yes, no, gps <lat> <lon>, network on|off, quit");
+            Console.WriteLine("Steps: set <Property> <value|@List[i]>, tap <Command> [value|@List[i]], back, yes, no, gps <lat> <lon>, maptap <lat> <lon>, network on|off, quit");
 
             if (args.Contains("--offline"))
                 Connectivity.Set(NetworkAccess.None);

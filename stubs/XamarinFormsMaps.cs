@@ -19,5 +19,8 @@ namespace Xamarin.Forms.Maps
     public class Map : View
     {
         public event EventHandler<MapClickedEventArgs> MapClicked;
+
+        /// <summary>What a platform's map renderer calls when the user taps the map.</summary>
+        public void SendMapClicked(Position position) => MapClicked?.Invoke(this, new MapClickedEventArgs(position));
     }
 }

@@ -1,4 +1,5 @@
 using System.Linq;
+using DalvoVel.ViewModels.Address;
 using DalvoVel.ViewModels.VoterAddress;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -43,17 +44,22 @@ namespace DalvoVel.Tests
         }
 
         [Fact]
-        public void AMoveToAnotherDistrictFromTheDeviceLocationIsStoredWhenTheNoticeIsAccepted()
+        public void AMoveToAnotherDistrictFromTheDeviceLocationThenAMapTapIsStoredWhenTheNoticeIsAccepted()
         {
             using (var app = AtMyAddress())
             {
                 app.Steps("tap ConfirmAddressCommand", "gps -26.1935 28.034", "set UseCurrentLocation true", "tap SwitchSelectedCommand",
-                    "tap LoadLocationAddressCommand", "tap SubmitCommand",
-                    "set StreetNumber 120", "set StreetName Jorissen Street", "set Surburb Braamfontein", "set Town Johannesburg", "tap ConfirmCommand");
+                    "tap LoadLocationAddressCommand");
+                Assert.Equal("32862358", app.At("LocationAddressSearchNonLevelPage").ViewModel<LocationAddressSearchNonLevelViewModel>().VDNumber);
+
+                app.Steps("maptap -33.9375 18.47");
+                Assert.Equal("97091016", app.ViewModel<LocationAddressSearchNonLevelViewModel>().VDNumber);
+                app.Steps("tap SubmitCommand",
+                    "set StreetNumber 23", "set StreetName Lower Main Road", "set Surburb Observatory", "set Town Cape Town", "tap ConfirmCommand");
 
                 app.At("LocationChangeNoticePage").Steps("tap AcceptCommand", "yes").At("VoterRollAddressDetailsPage");
                 var stored = StoredAddress(app);
-                Assert.Equal(("Jorissen Street", 32862358L, 3), ((string)stored["sUrban_StreetName"], (long)stored["fklNADVDNumber"], (int)stored["fklOnlineAddressStatusId"]));
+                Assert.Equal(("Lower Main Road", 97091016L, 3), ((string)stored["sUrban_StreetName"], (long)stored["fklNADVDNumber"], (int)stored["fklOnlineAddressStatusId"]));
             }
         }
 

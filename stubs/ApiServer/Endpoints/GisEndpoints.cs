@@ -15,9 +15,9 @@ namespace DalvoVel.ApiServer
                     return Reply.Json(new JObject { ["status"] = "ZERO_RESULTS" });
                 lock (store.Sync)
                 {
-                    var place = store["gisAddresses"]
-                        .Where(p => Distance(p, latitude, longitude) <= (double)FindDistrict(store, (string)p["VDNumber"])["RadiusKm"])
-                        .OrderBy(p => Distance(p, latitude, longitude)).FirstOrDefault();
+                    var place = store["gisAddresses"].Select(p => (Place: p, Km: Distance(p, latitude, longitude)))
+                        .Where(p => p.Km <= (double)FindDistrict(store, (string)p.Place["VDNumber"])["RadiusKm"])
+                        .OrderBy(p => p.Km).FirstOrDefault().Place;
                     return Reply.Json(place == null ? new JObject { ["status"] = "ZERO_RESULTS" } : AddressInformation(place, store));
                 }
             });

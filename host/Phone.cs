@@ -79,8 +79,7 @@ namespace DalvoVel.Host
                         Geolocation.Current = new Location(double.Parse(words[1], CultureInfo.InvariantCulture), double.Parse(lonText, CultureInfo.InvariantCulture));
                         return null;
                     case "maptap" when words.Length == 3:
-                        var xaml = Xamarin.Forms.Xaml.Extensions.FindXaml(Page.GetType());
-                        if (xaml == null || !XDocument.Parse(xaml).Descendants().Any(e => e.Name.LocalName == nameof(CustomMap))) return "this page has no map to tap";
+                        if (PageXaml()?.Descendants().Any(e => e.Name.LocalName == nameof(CustomMap)) != true) return "this page has no map to tap";
                         var position = new Position(double.Parse(words[1], CultureInfo.InvariantCulture), double.Parse(words[2].Trim(), CultureInfo.InvariantCulture));
                         MainLoop.Invoke(() => new CustomMap().SendMapClicked(position));
                         return Collect();
@@ -132,12 +131,14 @@ namespace DalvoVel.Host
         // and no trigger of the element on another binding (which the host does not evaluate) may enable it.
         bool DisabledInXaml(object target, string command)
         {
-            var xaml = Xamarin.Forms.Xaml.Extensions.FindXaml(Page.GetType());
             string Bound(XElement element, string attribute) => Binding.Match((string)element.Attribute(attribute) ?? "") is var m && m.Success ? m.Groups[1].Value : null;
-            return xaml != null && XDocument.Parse(xaml).Descendants().Any(e => Bound(e, "Command") == command
+            return PageXaml()?.Descendants().Any(e => Bound(e, "Command") == command
                 && Bound(e, "IsEnabled") is string flag && target.GetType().GetProperty(flag)?.GetValue(target) is false
-                && !e.Descendants().Any(t => t.Attribute("Binding") != null && Bound(t, "Binding") != flag && t.Descendants().Any(s => (string)s.Attribute("Property") == "IsEnabled")));
+                && !e.Descendants().Any(t => t.Attribute("Binding") != null && Bound(t, "Binding") != flag && t.Descendants().Any(s => (string)s.Attribute("Property") == "IsEnabled"))) == true;
         }
+
+        // The current page's XAML, as the stand-in loader finds it.
+        XDocument PageXaml() => Xamarin.Forms.Xaml.Extensions.FindXaml(Page.GetType()) is string xaml ? XDocument.Parse(xaml) : null;
 
         (object Target, PropertyInfo Info) Find(string name)
         {

@@ -88,7 +88,7 @@ namespace DalvoVel.Host
                         return Collect();
                 }
             }
-            catch (Exception e) when (e is FormatException || e is InvalidCastException || e is OverflowException)
+            catch (Exception e) when (e is FormatException || e is InvalidCastException || e is OverflowException || e is ArgumentException)
             {
                 return e.Message;
             }

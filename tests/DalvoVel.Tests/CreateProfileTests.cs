@@ -5,13 +5,17 @@ namespace DalvoVel.Tests
 {
     public class CreateProfileTests
     {
-        // From the menu's LoginPage through the first two steps: the server has sent an OTP to the cellphone.
-        static AppSession ToOtpStep(AppSession app, string idNumber)
-        {
-            return app.Steps("set SelectedMenuItem @MenuItems[1]", "tap NavigateCommand").At("LoginPage")
+        // From the menu's LoginPage through the first step, to the choice of the contact.
+        static AppSession ToContactStep(AppSession app, string idNumber)
+            => app.Steps("set SelectedMenuItem @MenuItems[1]", "tap NavigateCommand").At("LoginPage")
                 .Steps("tap ProfileCommand").At("CreateProfilePage")
                 .Steps($"set IDNumber {idNumber}", "set Name Thandi", "set Surname Mokoena", "set EnableReminder true", "tap ContinueCommand")
-                .At("CreateProfileConfirmationPage")
+                .At("CreateProfileConfirmationPage");
+
+        // Through the first two steps: the server has sent an OTP to the cellphone.
+        static AppSession ToOtpStep(AppSession app, string idNumber)
+        {
+            return ToContactStep(app, idNumber)
                 .Steps("set CellPhoneSelected true", "set CurrentUserProfile.PhoneNumber 0825550101", "tap RequestOTPCommand")
                 .At("CreateProfileOTPPage");
         }
@@ -32,6 +36,18 @@ namespace DalvoVel.Tests
                 Assert.Equal(("Thandi", "Mokoena", "0825550101", true), ((string)stored["FirstNames"], (string)stored["Surname"], (string)stored["PhoneNumber"], (bool)stored["PhoneNumberConfirmed"]));
 
                 app.Steps("set IDNumber 8803150124088", "set Password Mokoena#88", "tap SignInCommand").At("MyProfilePage");
+            }
+        }
+
+        [Fact]
+        public void TheCellphoneChosenAgainAfterTheEmailGetsTheOtp()
+        {
+            using (var app = new AppSession(savedIdNumber: "8001015009087"))
+            {
+                ToContactStep(app, "8803150124088").Steps("set CurrentUserProfile.PhoneNumber 0825550101", "set EmailSelected true",
+                        "set EmailAddress thandi@example.co.za", "set ConfirmEmailAddress thandi@example.co.za", "tap RequestOTPCommand").At("CreateProfileOTPPage")
+                    .Steps("back", "set EmailSelected false", "set CellPhoneSelected true", "tap RequestOTPCommand").At("CreateProfileOTPPage");
+                Assert.Equal("0825550101", (string)app.Stored("profileRequests").Single(r => (string)r["IDNumber"] == "8803150124088")["OtpContact"]);
             }
         }
 

@@ -18,6 +18,10 @@ namespace DalvoVel.Tests
                 app.Steps("set IDNumber 8001015009087", "tap ContinueCommand").At("AmIRegisteredPage");
                 using (var db = new SQLiteConnection(Path.Combine(app.DataFolder, "DalvoVel.db3")))
                     Assert.Equal(new[] { "8001015009087" }, db.Table<PersistentVoter>().Select(v => v.sIDNumber));
+
+                app.Steps("back", "tap SkipCommand").At("HomePage");
+                using (var db = new SQLiteConnection(Path.Combine(app.DataFolder, "DalvoVel.db3")))
+                    Assert.Equal(new[] { "0" }, db.Table<PersistentVoter>().Select(v => v.sIDNumber));
             }
         }
 

@@ -9,7 +9,7 @@ namespace DalvoVel.Models
         public string CurrentPassword { get; set; }
         public string NewPassword { get; set; }
         /// <summary>
-        /// One-Time-Pin sent to recover the password (cellphone or e-mail)
+        /// One-Time-Pin sent to recover the password (cellphone or e-mail), or the answer to the security question
         /// </summary>
         public string Token { get; set; }
     }

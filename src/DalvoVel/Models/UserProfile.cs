@@ -19,7 +19,7 @@ namespace DalvoVel.Models
         public string PasswordReminder { get; set; }
         public bool PasswordQuestionConfirmed { get; set; }
         /// <summary>
-        /// One-Time-Pin entered by the user
+        /// One-Time-Pin, or the security answer, entered by the user
         /// </summary>
         public string Token { get; set; }
     }

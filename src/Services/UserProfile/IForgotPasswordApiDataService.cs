@@ -7,6 +7,7 @@ namespace DalvoVel.Services.UserProfile
     {
         Task<StatusMessage> ForgotPasswordRequestOTP(RequestRecoveryByOneTimePin requestRecoveryByOneTimePin);
         Task<StatusMessage> IsOTPValidAsync(string userId, string token, string phoneNumber);
+        Task<StatusMessage> IsSecurityAnswerValidAsync(string userId, string answer);
         Task<StatusMessage> ConfirmResetPassword(ResetPassword resetPassword, AccountRecoveryType accountRecoveryType);
 
     }

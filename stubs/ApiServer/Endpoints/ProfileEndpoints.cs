@@ -30,7 +30,7 @@ namespace DalvoVel.ApiServer
                 }
             });
 
-            // names and security question; the contacts change only through their OTP
+            // names and security question (the answer kept when none is given); the contacts change only through their OTP
             app.MapPost("api/UserProfile/Update", async (HttpRequest request) =>
             {
                 var body = await Body(request);
@@ -40,7 +40,8 @@ namespace DalvoVel.ApiServer
                     if (profile == null)
                         return Refuse("There is no My SYTERIA profile for this user.");
                     foreach (var field in new[] { "FirstNames", "Surname", "PasswordQuestion", "PasswordAnswer", "PasswordReminder" })
-                        profile[field] = body[field];
+                        if (field != "PasswordAnswer" || !string.IsNullOrEmpty((string)body[field]))
+                            profile[field] = body[field];
                     profile["PasswordQuestionConfirmed"] = !string.IsNullOrEmpty((string)profile["PasswordQuestion"]) && !string.IsNullOrEmpty((string)profile["PasswordAnswer"]);
                     return Results.Ok();
                 }
@@ -129,11 +130,12 @@ namespace DalvoVel.ApiServer
             return null;
         }
 
-        // The profile as the app reads it: without the password and the OTP.
+        // The profile as the app reads it: without the password, the security answer and the OTP.
         static JToken Shown(JToken profile)
         {
             var shown = (JObject)profile.DeepClone();
             shown.Remove("Password");
+            shown.Remove("PasswordAnswer");
             shown.Remove("Otp");
             shown.Remove("OtpContact");
             return shown;

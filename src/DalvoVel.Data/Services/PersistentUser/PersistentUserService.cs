@@ -26,7 +26,7 @@ namespace DalvoVel.Services.PersistentUser
             }
             else
             {
-                results = await _platformDb.Connection.UpdateAsync(new PersistentVoter { sIDNumber = sIdNumber });
+                results = await _platformDb.Connection.UpdateAsync(new PersistentVoter { lVoterId = savedPersistentUser[0].lVoterId, sIDNumber = sIdNumber });
             }
             return results;
         }

@@ -39,6 +39,11 @@ namespace DalvoVel.Services.UserProfile
             }
         }
 
+        public Task<StatusMessage> IsSecurityAnswerValidAsync(string userId, string answer)
+        {
+            return PostAsync("api/ForgotPassword/IsSecurityAnswerValid", new ResetPassword { UserId = userId, Token = answer }, "ForgotPasswordApiDataService.IsSecurityAnswerValidAsync()");
+        }
+
         public Task<StatusMessage> ConfirmResetPassword(ResetPassword resetPassword, AccountRecoveryType accountRecoveryType)
         {
             return PostAsync($"api/ForgotPassword/ConfirmResetPassword/{(int)accountRecoveryType}", resetPassword, "ForgotPasswordApiDataService.ConfirmResetPassword()");

@@ -50,7 +50,7 @@ namespace DalvoVel.ViewModels
             try
             {
                 bool isParsed;
-                IsPerceivedMaintenance = bool.TryParse(parameters["IsPerceivedMaintenance"]?.ToString(), out isParsed);
+                IsPerceivedMaintenance = bool.TryParse(parameters["IsPerceivedMaintenance"]?.ToString(), out isParsed) && isParsed;
                 if (IsPerceivedMaintenance)
                 {
                     ErrorIcon = "maintenance.png";

@@ -95,6 +95,7 @@ INavigationService navigationService, IAnalyticsService analyticsService, Valida
             catch (Exception e)
             {
                 AnalyticsService.TrackError(e,new Dictionary<string, string>() { { "Method", "SYTERIAAppSettingsUpdateViewModel.OnSaveCommandExecuted()" } });
+                await _dialogService.DisplayAlertAsync("Persistance failed", Resources.SYTERIAAppSettingsUpdate_PersistantUserNotConfirmed, "OK");
             }
             finally { IsBusy = false; }
         }

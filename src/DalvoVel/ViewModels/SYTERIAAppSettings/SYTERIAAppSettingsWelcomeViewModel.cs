@@ -29,7 +29,7 @@ namespace DalvoVel.ViewModels.SYTERIAAppSettings
             var persistentID = _persistentUserGet?.FirstOrDefault()?.sIDNumber;
 
 
-            if (persistentID != "0")
+            if (!string.IsNullOrEmpty(persistentID) && persistentID != "0")
             {
                 await NavigationService.NavigateAsync("/Index/Navigation/SYTERIAAppSettingsPage");
             }

@@ -104,6 +104,7 @@ namespace DalvoVel.ViewModels.PasswordRecovery
             catch (Exception e)
             {
                 AnalyticsService.TrackError(e, new Dictionary<string, string>() { { "Method", "ChangePasswordRecoveryViewModel.OnConfirmCommandExecuted()" } });
+                await _dialogService.DisplayAlertAsync("Password recovery", "Failed to reset your password", "Ok");
             }
             finally
             {

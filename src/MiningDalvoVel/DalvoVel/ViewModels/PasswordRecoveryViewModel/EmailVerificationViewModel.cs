@@ -61,7 +61,7 @@ namespace DalvoVel.ViewModels.PasswordRecovery
             IsBusy = true;
             try
             {
-                if (!EmailAddress.Equals(CurrentUserProfile.EmailAddress, StringComparison.OrdinalIgnoreCase))
+                if (EmailAddress?.Equals(CurrentUserProfile.EmailAddress, StringComparison.OrdinalIgnoreCase) != true)
                 {
                     await _pageDialogService.DisplayAlertAsync("Password recovery", Resources.MyProfile_InvalidEmailAddress, "OK");
                     return;
@@ -89,6 +89,7 @@ namespace DalvoVel.ViewModels.PasswordRecovery
             catch (Exception e)
             {
                 AnalyticsService.TrackError(e, new Dictionary<string, string>() { { "Method", "EmailVerificationViewModel.OnNextCommandAsync()" } });
+                await _pageDialogService.DisplayAlertAsync("Password recovery", Resources.PasswordRecovery_EmailAddressOTPFailure, "Ok");
             }
             finally
             {

@@ -80,6 +80,7 @@ namespace DalvoVel.ViewModels.PasswordRecovery
             catch (Exception e)
             {
                 AnalyticsService.TrackError(e, new Dictionary<string, string>() { { "Method", "ForgotPasswordIdViewModel.OnOnNextCommandAsync()" } });
+                await _pageDialogService.DisplayAlertAsync("Password recovery", Resources.Landing_ServiceDataError, "OK");
             }
             finally
             {

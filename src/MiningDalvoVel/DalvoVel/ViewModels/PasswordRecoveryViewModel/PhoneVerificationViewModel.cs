@@ -61,7 +61,7 @@ namespace DalvoVel.ViewModels.PasswordRecovery
             IsBusy = true;
             try
             {
-                if (!CellphoneNumber.Equals(CurrentUserProfile.PhoneNumber, StringComparison.OrdinalIgnoreCase))
+                if (CellphoneNumber?.Equals(CurrentUserProfile.PhoneNumber, StringComparison.OrdinalIgnoreCase) != true)
                 {
                     await _pageDialogService.DisplayAlertAsync("Password recovery", Resources.PasswordRecovery_ValidatePhoneNumberFailure, "OK");
                     return;

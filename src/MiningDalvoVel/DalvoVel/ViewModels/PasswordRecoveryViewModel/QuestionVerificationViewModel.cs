@@ -1,5 +1,6 @@
 using DalvoVel.Models;
 using DalvoVel.Services.AnalyticsService;
+using DalvoVel.Services.UserProfile;
 using Prism.Commands;
 using Prism.Navigation;
 using Prism.Services;
@@ -11,6 +12,7 @@ namespace DalvoVel.ViewModels.PasswordRecovery
     public class QuestionVerificationViewModel : BaseViewModel
     {
         private readonly IPageDialogService _pageDialogService;
+        private readonly IForgotPasswordApiDataService _forgotPasswordApiDataService;
         private Models.UserProfile _userProfile;
         public DelegateCommand NextCommand { get; }
 
@@ -34,13 +36,14 @@ namespace DalvoVel.ViewModels.PasswordRecovery
             }
         }
 
-        public QuestionVerificationViewModel(INavigationService navigationService, IAnalyticsService analyticsService, IPageDialogService pageDialogService)
+        public QuestionVerificationViewModel(INavigationService navigationService, IAnalyticsService analyticsService, IPageDialogService pageDialogService, IForgotPasswordApiDataService forgotPasswordApiDataService)
            : base(navigationService, analyticsService)
         {
             AnalyticsService.TrackEvent("Module: QuestionVerification");
             Title = "Recover password";
             NextCommand = new DelegateCommand(OnNextCommandAsync, () => !IsBusy);
             _pageDialogService = pageDialogService;
+            _forgotPasswordApiDataService = forgotPasswordApiDataService;
         }
 
         public Models.UserProfile CurrentUserProfile
@@ -57,11 +60,13 @@ namespace DalvoVel.ViewModels.PasswordRecovery
             IsBusy = true;
             try
             {
-                if (SecurityAnswer?.ToLower().Trim() != CurrentUserProfile.PasswordAnswer?.ToLower().Trim())
+                var result = await _forgotPasswordApiDataService.IsSecurityAnswerValidAsync(CurrentUserProfile.UserId, SecurityAnswer);
+                if (!result.Success)
                 {
                     await _pageDialogService.DisplayAlertAsync("Password recovery", Resources.PasswordRecovery_ValidateQuestionAnswerFailure, "OK");
                     return;
                 }
+                CurrentUserProfile.Token = SecurityAnswer;
                 var param = new NavigationParameters
                 {
                     {"UserProfile", CurrentUserProfile},

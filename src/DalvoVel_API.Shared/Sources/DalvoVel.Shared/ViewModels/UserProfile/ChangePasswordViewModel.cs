@@ -130,6 +130,7 @@ namespace DalvoVel.ViewModels.UserProfile
             catch (Exception ex)
             {
                 AnalyticsService.TrackError(ex, new Dictionary<string, string> { { "Method", "ChangePasswordViewModel.OnConfirmCommandExecuted()" } });
+                await _dialogService.DisplayAlertAsync("My profile", Resources.MyProfile_ChangePasswordFailure, "Ok");
             }
             finally
             {

@@ -68,6 +68,7 @@ namespace DalvoVel.ViewModels.UserProfile
             catch (Exception ex)
             {
                 AnalyticsService.TrackError(ex, new Dictionary<string, string> { { "Method", "ContactAccountOTPViewModel.OnConfirmCommandExecuted()" } });
+                await _dialogService.DisplayAlertAsync("My profile", Resources.MyProfile_OTPFailure, "Ok");
             }
             finally
             {

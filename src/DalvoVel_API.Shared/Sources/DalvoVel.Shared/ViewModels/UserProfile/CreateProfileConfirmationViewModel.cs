@@ -63,6 +63,9 @@ namespace DalvoVel.ViewModels.UserProfile
             set => SetProperty(ref _confirmEmailAddress, value);
         }
 
+        // the cellphone number typed before the e-mail address was chosen, for a return to the cellphone
+        string _phoneNumber;
+
         DalvoVel.Models.UserProfile _userProfile;
         public DalvoVel.Models.UserProfile CurrentUserProfile
         {
@@ -78,6 +81,7 @@ namespace DalvoVel.ViewModels.UserProfile
 
                 if (CellPhoneSelected)
                 {
+                    CurrentUserProfile.PhoneNumber = CurrentUserProfile.PhoneNumber ?? _phoneNumber;
                     CurrentUserProfile.EmailAddress = null;
                 }
                 else if (EmailSelected)
@@ -88,6 +92,7 @@ namespace DalvoVel.ViewModels.UserProfile
                         return;
                     }
                     CurrentUserProfile.EmailAddress = EmailAddress;
+                    _phoneNumber = CurrentUserProfile.PhoneNumber ?? _phoneNumber;
                     CurrentUserProfile.PhoneNumber = null;
                 }
                 else

@@ -160,7 +160,7 @@ namespace DalvoVel.ViewModels.UserProfile
 
             bool IsValid = await _validationService.EmailValidAsync(UserProfile?.EmailAddress);
 
-            if (!string.IsNullOrEmpty(this.UserProfile?.EmailAddress) && !IsValid)
+            if (string.IsNullOrEmpty(this.UserProfile?.EmailAddress) || !IsValid)
             {
                 EmailAddressLabel = "Add email address";
                 EmailAddress = string.Empty;

@@ -78,5 +78,21 @@ namespace DalvoVel.Tests
                 Assert.Equal(toFinalise, app.ViewModel<VoterRollAddressDetailsViewModel>().IsSection12NotFinalized);
             }
         }
+
+        [Theory]
+        [InlineData("RejectCommand")]
+        [InlineData("CancelCommand")]
+        public void ARejectOrCancelThatFailsStaysOnTheNotice(string command)
+        {
+            using (var app = AtMyAddress())
+            {
+                SearchAndConfirm(app, "120 Jorissen");
+
+                app.At("LocationChangeNoticePage").Steps($"tap {command}");
+                app.Server.Dispose();
+                app.Steps("yes").At("LocationChangeNoticePage");
+                Assert.Contains("Failed to update address", app.Phone.Log.Last());
+            }
+        }
     }
 }

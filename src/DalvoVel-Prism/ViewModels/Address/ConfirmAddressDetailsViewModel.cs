@@ -230,6 +230,7 @@ namespace DalvoVel.ViewModels.Address
             catch (Exception e)
             {
                 AnalyticsService.TrackError(e, new Dictionary<string, string> { { "Method", "ConfirmAddressDetailsViewModel.OnConfirmCommandExecuted()" } });
+                await _dialogService.DisplayAlertAsync("Confirm address", "Failed to update address. Please try again later", "OK");
             }
             finally
             {

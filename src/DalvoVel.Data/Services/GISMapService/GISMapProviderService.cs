@@ -41,7 +41,7 @@ namespace DalvoVel.Services.GISMapService
             var addressInfo = new PlaceAutoComplete();
             try
             {
-                var parameter = "input=" + input;
+                var parameter = "input=" + Uri.EscapeDataString(input);
                 if (levelOneOnly)
                     parameter += "&types=address";
                 var uri = new Uri(baseUri, $"autocomplete?{parameter}&guid={Guid.NewGuid()}");

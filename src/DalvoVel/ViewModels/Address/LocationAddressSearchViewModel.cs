@@ -157,6 +157,7 @@ namespace DalvoVel.ViewModels.Address
 					if (parameters != null && parameters.ContainsKey("PlaceId"))
 					{
 						bool.TryParse(parameters["AddressType"]?.ToString(), out bool levelOne);
+						LevelOneAddress = levelOne;
 
 						AssignByPlace(parameters["PlaceId"]?.ToString());
 					}
@@ -204,7 +205,7 @@ namespace DalvoVel.ViewModels.Address
 				AddressInfo = await _gISMapProviderService.GetAddressInfo(new
 					Location((latitude!=null)? latitude.GetValueOrDefault() : Settings.Latitude,(longitude!=null)? longitude.GetValueOrDefault() : Settings.Longitude));
 
-				AssignGISInformation();
+				AssignGISInformation(latitude, longitude);
 
 			}
 			catch (Exception e) { AnalyticsService.TrackError(e, new Dictionary<string, string> { { "Method", "LocationAddressSearchViewModel.AssignByCurrentLocation()" } }); }

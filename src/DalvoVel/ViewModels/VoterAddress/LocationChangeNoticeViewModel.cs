@@ -118,7 +118,12 @@ namespace DalvoVel.ViewModels.VoterAddress
                 {
                     VoterAddress.ConfirmSection12Move = false;
                     VoterAddress.AddressStatusID = 4;
-                    await _voterAddressApiDataService.UpdateVoterAddressAsync(VoterAddress);
+                    var result = await _voterAddressApiDataService.UpdateVoterAddressAsync(VoterAddress);
+                    if (!result.Success)
+                    {
+                        await _dialogService.DisplayAlertAsync("Confirm address", "Failed to update address. Please try again later", "OK");
+                        return;
+                    }
                     NavigationParameters param = new NavigationParameters();
                     param.Add("VoterIDNumber", VoterAddress?.IDNumber);
                     await NavigationService.NavigateAsync("/Index/Navigation/VoterRollAddressDetailsPage", param);
@@ -145,7 +150,12 @@ namespace DalvoVel.ViewModels.VoterAddress
                 {
                     VoterAddress.ConfirmSection12Move = false;
                     VoterAddress.AddressStatusID = 5;
-                    await _voterAddressApiDataService.UpdateVoterAddressAsync(VoterAddress);
+                    var result = await _voterAddressApiDataService.UpdateVoterAddressAsync(VoterAddress);
+                    if (!result.Success)
+                    {
+                        await _dialogService.DisplayAlertAsync("Confirm address", "Failed to update address. Please try again later", "OK");
+                        return;
+                    }
                     NavigationParameters param = new NavigationParameters();
                     param.Add("VoterIDNumber", VoterAddress?.IDNumber);
                     await NavigationService.NavigateAsync("/Index/Navigation/VoterRollAddressDetailsPage", param);

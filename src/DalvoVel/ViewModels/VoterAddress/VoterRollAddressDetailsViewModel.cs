@@ -188,6 +188,7 @@ namespace DalvoVel.ViewModels.VoterAddress
             catch (Exception ex)
             {
                 AnalyticsService.TrackError(ex, new Dictionary<string, string> { { "Method", "VoterRollAddressDetailsViewModel.OnLoadVoterRollAddressInitiated()" } });
+                await _dialogService.DisplayAlertAsync("My address", Resources.Landing_ServiceDataError, "OK");
             }
             finally
             {
@@ -203,12 +204,13 @@ namespace DalvoVel.ViewModels.VoterAddress
                 voterAllDetails = await _voterApiDataServices.GetVoterAllDetailAsync(IDNumber);
                 VoterDetails = voterAllDetails?.Voter;
             }
+            if (VoterDetails == null) return;
 
             VotingStationName = VoterDetails.VotingStation?.Name?.ToUpperFirstCharacterOnly();
             VotingStationLocationTown = VoterDetails.VotingStation?.Location.Town?.ToUpperFirstCharacterOnly();
             VotingStationLocationSuburb = VoterDetails.VotingStation?.Location.Suburb?.ToUpperFirstCharacterOnly();
             VotingStationLocationStreet = VoterDetails.VotingStation?.Location.Street?.ToUpperFirstCharacterOnly();
-            LocationLatLong = $"{VoterDetails.VotingStation?.Location.Latitude}|{VoterDetails.VotingStation?.Location.Longitude}";
+            LocationLatLong = (VoterDetails.VotingStation?.Location?.Latitude ?? 0) == 0 ? null : $"{VoterDetails.VotingStation?.Location.Latitude}|{VoterDetails.VotingStation?.Location.Longitude}";
             VotingStationDelimitation = ($"{VoterDetails.VotingStation?.Delimitation.WardID} , {VoterDetails.VotingStation?.Delimitation.Municipality?.ToUpperFirstCharacterOnly()} , {VoterDetails.VotingStation?.Delimitation.Province?.ToUpperFirstCharacterOnly()}");
             VoterRollWardDistrict = $"{VoterDetails.VotingStation?.Delimitation.WardID}|{VoterDetails.VotingStation?.Delimitation.VDNumber}";
             WardCouncillorName = !string.IsNullOrEmpty(WardCouncillorName) ? WardCouncillorName.ToUpperFirstCharacterOnly() : voterAllDetails?.WardCouncilor?.Name?.ToUpperFirstCharacterOnly();

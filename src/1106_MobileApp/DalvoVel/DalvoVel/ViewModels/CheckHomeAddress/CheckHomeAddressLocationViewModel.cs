@@ -168,8 +168,10 @@ namespace DalvoVel.ViewModels.CheckHomeAddress
             {
                 if (SearchKeyword?.Length >= 4)
                 {
+                    var keyword = SearchKeyword;
+                    var results = await _gISMapProviderService.GetAutoCompleteInfo(keyword, false);
+                    if (keyword != SearchKeyword) return;
                     PredictionList.Clear();
-                    var results = await _gISMapProviderService.GetAutoCompleteInfo(SearchKeyword, false);
                     if (results != null && results.Predictions != null)
                     {
                         foreach (var item in results.Predictions.Where(x => x != null))
@@ -310,7 +312,7 @@ namespace DalvoVel.ViewModels.CheckHomeAddress
                 var navParams = new NavigationParameters();
                 navParams.Add("VoterIDNumber", this.IDNumber);
 
-                if (VoterDetails.VotingStation?.Delimitation?.VDNumber.ToString() == AddressInfo.VDNumber.Trim())
+                if (VoterDetails?.VotingStation?.Delimitation?.VDNumber.ToString() == AddressInfo.VDNumber?.Trim())
                 {
                     navParams.Add("VoterDetails", VoterDetails);
                     await NavigationService.NavigateAsync("CheckHomeAddressDetailsPage", navParams);
@@ -336,6 +338,7 @@ namespace DalvoVel.ViewModels.CheckHomeAddress
             catch (Exception e)
             {
                 AnalyticsService.TrackError(e, new Dictionary<string, string> { { "Method", "CheckHomeAddressLocationViewModel.AssignGISInformation" } });
+                await _dialogService.DisplayAlertAsync("Check home address", Resources.Landing_ServiceDataError, "Ok");
                 
             }
 

@@ -387,10 +387,18 @@ namespace Prism.Navigation
                 return new NavigationResult { Success = false };
             var back = new NavigationParameters().With(parameters, NavigationMode.Back);
             nav.Pages.RemoveAt(nav.Pages.Count - 1);
-            (Page.BindingContext as INavigatedAware)?.OnNavigatedFrom(back);
-            (nav.CurrentPage.BindingContext as INavigatedAware)?.OnNavigatedTo(back);
-            (Page.BindingContext as IDestructible)?.Destroy();
-            return new NavigationResult { Success = true };
+            try
+            {
+                (Page.BindingContext as INavigatedAware)?.OnNavigatedFrom(back);
+                (nav.CurrentPage.BindingContext as INavigatedAware)?.OnNavigatedTo(back);
+                (Page.BindingContext as IDestructible)?.Destroy();
+                return new NavigationResult { Success = true };
+            }
+            catch (Exception e)
+            {
+                Phone.Record($"Navigation to {nav.CurrentPage.GetType().Name} (back) failed: {e.GetType().Name}: {e.Message}");
+                return new NavigationResult { Success = false, Exception = e };
+            }
         }
 
         /// <summary>The page on top: the detail of a flyout, the top of a navigation stack.</summary>

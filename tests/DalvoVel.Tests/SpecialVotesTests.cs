@@ -9,7 +9,7 @@ namespace DalvoVel.Tests
     public class SpecialVotesTests
     {
         // From Home: the special votes tile, Apply or View status, the 2029 national and provincial elections (EEID 1101), the ID.
-        static AppSession AtReasonsOrStatus(string option, string idNumber)
+        static AppSession AtReasonsOrStatus(string option, string idNumber, Action<JToken> withEvent = null)
         {
             var app = new AppSession(savedIdNumber: "8001015009087");
             lock (app.Server.Store.Sync)
@@ -18,6 +18,7 @@ namespace DalvoVel.Tests
                 var npeEvent = app.Server.Store["specialVoteEvents"].Single(e => (int)e["EEID"] == 1101);
                 (npeEvent["PWCaptureStartDate"], npeEvent["PWCaptureEndDate"]) = (DateTime.Today.AddDays(-7), DateTime.Today.AddDays(7));
                 (npeEvent["dtStartDate"], npeEvent["dtEndDate"]) = (DateTime.Today.AddDays(30), DateTime.Today.AddDays(32));
+                withEvent?.Invoke(npeEvent);
             }
             app.Steps("tap SpecialVotesCommand", "tap NextCommand", $"tap {option}");
             var landing = app.ViewModel<SpecialVotesLandingPageViewModel>();
@@ -39,7 +40,8 @@ namespace DalvoVel.Tests
                 Assert.Equal("NextCommand is disabled", app.At("SpecialVotesReasonsPage").Phone.Do("tap NextCommand"));
                 app.Steps("set SelectedReason @ReasonsList[2]", "tap NextCommand").At("StationVisitAvailabilityPage");
                 Assert.Equal("29 May 2029 (Tuesday)", app.ViewModel<StationVisitAvailabilityPageViewModel>().Date1);
-                app.Steps("tap NoCommand").At("HomeVisitDeclinedPage").Steps("back").At("StationVisitAvailabilityPage");
+                app.Steps("tap NoCommand").At("HomeVisitDeclinedPage").Steps("back").At("StationVisitAvailabilityPage")
+                    .Steps("back").At("SpecialVotesReasonsPage").Steps("tap NextCommand").At("StationVisitAvailabilityPage");
 
                 app.Steps("tap YesCommand", "set ContactNumber 0821234567", "tap NextCommand", "tap SubmitCommand").At("SpecialVotesResultsPage");
                 var results = app.ViewModel<SpecialVotesResultsPageViewModel>();
@@ -66,7 +68,7 @@ namespace DalvoVel.Tests
         {
             using (var app = AtReasonsOrStatus("ApplyForSpecialVotesCommand", "8001015009087"))
             {
-                app.Steps("set SelectedReason @ReasonsList[0]", "tap NextCommand", "set Email voter@example.org", "tap NextCommand")
+                app.Steps("set SelectedReason @ReasonsList[0]", "tap NextCommand", "set Email voter@example.africa", "tap NextCommand")
                     .At("HomeVisitAddressSearchPage")
                     .Steps("set SearchKeyword 12 Long Street", "tap TextChangedCommand", "set SelectedPredictionItem @PredictionList[0]",
                         "tap ItemSelectedCommand @PredictionList[0]", "tap LoadLocationAddressCommand")
@@ -78,6 +80,27 @@ namespace DalvoVel.Tests
                 var address = stored["SpecialVotesApplicationAddress"];
                 Assert.Equal((1, 11011, 97090420, "Long Street"), ((int)stored["ApplicationTypeID"], (int)stored["SpecialVotesDateID"], (int)stored["VDNumber"], (string)address["sStreetName"]));
                 Assert.Equal((-33.92, 18.42), (System.Math.Round((double)address["fLatitude"], 2), System.Math.Round((double)address["fLongitude"], 2)));
+            }
+        }
+
+        [Fact]
+        public void HomeVisitFromTheDeviceLocationIsStoredAndVotingDayFollowsTheMonthsLastVisit()
+        {
+            // home visits on the last two days of May: voting day is the 1st of June
+            using (var app = AtReasonsOrStatus("ApplyForSpecialVotesCommand", "8001015009087", npeEvent =>
+            {
+                npeEvent["SpecialVoteDates"][0]["dtSpecialVotesDate"] = "30 May 2029 (Wednesday)";
+                npeEvent["SpecialVoteDates"][1]["dtSpecialVotesDate"] = "31 May 2029 (Thursday)";
+            }))
+            {
+                app.Steps("set SelectedReason @ReasonsList[0]", "tap NextCommand", "set Email voter@example.org", "tap NextCommand",
+                        "set SearchKeyword 12 Long Street", "tap TextChangedCommand", "gps -33.921 18.42", "set UseCurrentLocation true",
+                        "tap SwitchSelectedCommand", "tap LoadLocationAddressCommand")
+                    .At("ConfirmHomeVisitAddressPage").Steps("tap ConfirmCommand", "tap SubmitCommand").At("SpecialVotesResultsPage");
+
+                Assert.Contains("on the 1st of June 2029", app.ViewModel<SpecialVotesResultsPageViewModel>().Note);
+                var stored = StoredApplication(app, "8001015009087");
+                Assert.Equal((97090420, false), ((int)stored["VDNumber"], (bool)stored["bAddressCaptureManual"]));
             }
         }
 

@@ -324,6 +324,7 @@ namespace DalvoVel.ViewModels
                 {
                     {"Method", "ConfirmHomeVisitAddressPageViewModel.OnConfirmCommandExecuted()"}
                 });
+                await _dialogService.DisplayAlertAsync("Special votes", Resources.Landing_ServiceDataError, "OK");
             }
             finally
             {

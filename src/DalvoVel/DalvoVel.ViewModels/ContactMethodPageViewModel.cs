@@ -107,7 +107,7 @@ namespace DalvoVel.ViewModels
 
         private async void OnNextCommandAsync()
         {
-            string regex = "^([\\w\\.\\-]+)@([\\w\\-]+)((\\.(\\w){2,3})+)$";
+            string regex = "^([\\w\\.\\-]+)@([\\w\\-]+)((\\.(\\w){2,})+)$";
             bool IsValid = Regex.IsMatch(Email.Trim(), regex, RegexOptions.IgnoreCase);
             if (!string.IsNullOrEmpty(Email) && !IsValid)
             {

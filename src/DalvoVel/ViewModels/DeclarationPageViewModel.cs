@@ -347,6 +347,7 @@ namespace DalvoVel.ViewModels
                     {
                         { "Method", "DeclarationPageViewModel.OnSubmitCommandAsync()" }
                     });
+                await _pageDialogService.DisplayAlertAsync("An error occurred", Resources.DeclarationPage_ErrorOccured, "OK");
             }
             finally
             {

@@ -291,6 +291,7 @@ namespace DalvoVel.ViewModels
                 else
                 {
                     IsButtonEnabled = false;
+                    PredictionList.Clear();
                 }
                 if (SelectedPredictionItem?.ShortDescription != SearchKeyword)
                 {
@@ -427,10 +428,12 @@ namespace DalvoVel.ViewModels
                         return;
                     }
                 }
-                else if (SelectedPredictionItem != null && !UseCurrentLocation)
+                else if (UseCurrentLocation || SelectedPredictionItem != null)
                 {
-                    var addressInfo = await _gISMapProviderService.GetAddressInfo(SelectedPredictionItem.PlaceId);
-                    var isSpecificAddress = SelectedPredictionItem.Types?.Any(name => name.Equals("street_address"));
+                    var addressInfo = UseCurrentLocation
+                        ? await _gISMapProviderService.GetAddressInfo(new Location(Settings.Latitude, Settings.Longitude))
+                        : await _gISMapProviderService.GetAddressInfo(SelectedPredictionItem.PlaceId);
+                    var isSpecificAddress = UseCurrentLocation ? true : SelectedPredictionItem.Types?.Any(name => name.Equals("street_address"));
                     param.Add("LevelOneAddress", isSpecificAddress);
                     if (isSpecificAddress == true)
                     {
@@ -454,6 +457,7 @@ namespace DalvoVel.ViewModels
                     {
                         { "Method", "MainAddressSearchViewModel.OnLocationAddressCommandExecuted()" }
                     });
+                await _dialogService.DisplayAlertAsync("Address search", Resources.Landing_ServiceDataError, "Ok");
             }
             finally
             {

@@ -174,6 +174,7 @@ namespace DalvoVel.ViewModels
                 {
                     { "Method", nameof(SpecialVotesReasonsPageViewModel) + "." + nameof(LoadReasonsAsync) + "()" },
                 });
+                await _dialogService.DisplayAlertAsync("Special votes", Resources.Landing_ServiceDataError, "OK");
             }
             finally
             {
@@ -214,7 +215,7 @@ namespace DalvoVel.ViewModels
         {
             NavigationMode mode = parameters.GetNavigationMode();
 
-            if (mode == NavigationMode.New || mode == NavigationMode.Back)
+            if (mode == NavigationMode.New || mode == NavigationMode.Back && parameters.ContainsKey("VoterIDNumber"))
             {
                 IDNumber = parameters["VoterIDNumber"].ToString();
                 SelectedEvent = parameters["SelectedEvent"] as UpComingSpecialVote;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using DalvoVel.Models;
 using Newtonsoft.Json;
@@ -276,22 +277,22 @@ namespace DalvoVel.ViewModels
             string electionDay;
             if (string.IsNullOrEmpty(Date2))
             {
-                electionDay = string.Format("{0} {1}", Convert.ToInt16(Date1.Substring(0, Date1.IndexOf(' '))) + 1, Date1.Substring(Date1.IndexOf(' ') + 1));
+                electionDay = DateTime.ParseExact(Date1.Remove(Date1.IndexOf(" (")), "d MMMM yyyy", CultureInfo.InvariantCulture).AddDays(1).ToString("d MMMM yyyy (dddd)", CultureInfo.InvariantCulture);
             }
             else
             {
-                electionDay = string.Format("{0} {1}", Convert.ToInt16(Date2.Substring(0, Date2.IndexOf(' '))) + 1, Date2.Substring(Date2.IndexOf(' ') + 1));
+                electionDay = DateTime.ParseExact(Date2.Remove(Date2.IndexOf(" (")), "d MMMM yyyy", CultureInfo.InvariantCulture).AddDays(1).ToString("d MMMM yyyy (dddd)", CultureInfo.InvariantCulture);
             }
 
-            if (electionDay.Substring(0, electionDay.IndexOf(' ')).EndsWith("1"))
+            if (electionDay.Substring(0, electionDay.IndexOf(' ')).EndsWith("1") && !electionDay.Substring(0, electionDay.IndexOf(' ')).EndsWith("11"))
             {
                 electionDay = string.Format("the {0}st of {1}", Convert.ToInt16(electionDay.Substring(0, electionDay.IndexOf(' '))), electionDay.Substring(electionDay.IndexOf(' ') + 1));
             }
-            else if (electionDay.Substring(0, electionDay.IndexOf(' ')).EndsWith("2"))
+            else if (electionDay.Substring(0, electionDay.IndexOf(' ')).EndsWith("2") && !electionDay.Substring(0, electionDay.IndexOf(' ')).EndsWith("12"))
             {
                 electionDay = string.Format("the {0}nd of {1}", Convert.ToInt16(electionDay.Substring(0, electionDay.IndexOf(' '))), electionDay.Substring(electionDay.IndexOf(' ') + 1));
             }
-            else if (electionDay.Substring(0, electionDay.IndexOf(' ')).EndsWith("3"))
+            else if (electionDay.Substring(0, electionDay.IndexOf(' ')).EndsWith("3") && !electionDay.Substring(0, electionDay.IndexOf(' ')).EndsWith("13"))
             {
                 electionDay = string.Format("the {0}rd of {1}", Convert.ToInt16(electionDay.Substring(0, electionDay.IndexOf(' '))), electionDay.Substring(electionDay.IndexOf(' ') + 1));
             }

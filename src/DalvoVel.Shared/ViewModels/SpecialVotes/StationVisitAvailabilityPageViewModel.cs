@@ -130,7 +130,7 @@ namespace DalvoVel.ViewModels
         {
             NavigationMode mode = parameters.GetNavigationMode();
 
-            if (mode == NavigationMode.New || mode == NavigationMode.Back)
+            if (mode == NavigationMode.New || mode == NavigationMode.Back && parameters.ContainsKey("VoterIDNumber"))
             {
                 IDNumber = parameters["VoterIDNumber"].ToString();
                 SelectedEvent = parameters["SelectedEvent"] as UpComingSpecialVote;

@@ -183,12 +183,10 @@ namespace DalvoVel.ViewModels
 
                     if (_municipalityListResults != null)
                     {
-                        foreach (var m in _municipalityListResults)
+                        foreach (var m in _municipalityListResults.OrderBy(x => x.Municipality))
                         {
                             MunicipalityList.Add(m);
                         }
-
-                        MunicipalityList.OrderBy(x => x.Municipality).ToList();
                     }
                 }
             }
@@ -216,13 +214,11 @@ namespace DalvoVel.ViewModels
 
                 if (_provinceListResults != null)
                 {
-                    foreach (var prov in _provinceListResults)
+                    foreach (var prov in _provinceListResults.OrderBy(x => x.Province))
                     {
                         if(prov.ProvinceID != 99)
                             ProvinceList.Add(prov);
                     }
-
-                    ProvinceList.OrderBy(x => x.Province).ToList();
                 }
             }
             catch (Exception e)

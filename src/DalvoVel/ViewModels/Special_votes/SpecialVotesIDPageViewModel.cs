@@ -159,6 +159,7 @@ namespace DalvoVel.ViewModels
             catch (Exception e)
             {
                 AnalyticsService.TrackError(e, new Dictionary<string, string> { { "Method", "SpecialVotesIDPageViewModel.OnOnNextCommandAsync()" } });
+                await _pageDialogService.DisplayAlertAsync("Special votes", Resources.Landing_ServiceDataError, "OK");
             }
             finally
             {

@@ -175,6 +175,7 @@ namespace DalvoVel.ViewModels
             catch (Exception e)
             {
                 AnalyticsService.TrackError(e, new Dictionary<string, string> { { "Method", "SpecialVotesLandingPageViewModel.LoadactiveElectoralEvents()" } });
+                await _dialogService.DisplayAlertAsync("Special votes", Resources.Landing_ServiceDataError, "OK");
             }
             finally
             {

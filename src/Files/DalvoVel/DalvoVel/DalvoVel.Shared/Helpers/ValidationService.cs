@@ -39,7 +39,7 @@ namespace DalvoVel.Helpers
             if (string.IsNullOrWhiteSpace(email))
                 return Task.FromResult(false);
 
-            return Task.FromResult(Regex.IsMatch(email.Trim(), "^([\\w\\.\\-]+)@([\\w\\-]+)((\\.(\\w){2,3})+)$", RegexOptions.IgnoreCase));
+            return Task.FromResult(Regex.IsMatch(email.Trim(), "^([\\w\\.\\-]+)@([\\w\\-]+)((\\.(\\w){2,})+)$", RegexOptions.IgnoreCase));
         }
     }
 }

@@ -8,6 +8,7 @@ using Prism.Navigation;
 using Prism.Services;
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Xamarin.Essentials;
@@ -46,7 +47,7 @@ namespace DalvoVel.ViewModels.ElectionCandidates
             get { return _electoralEventId; }
             set { SetProperty(ref _electoralEventId, value); }
         }
-        public override void OnNavigatingTo(INavigationParameters parameters)
+        public override async void OnNavigatingTo(INavigationParameters parameters)
         {
             IsBusy = true;    
            
@@ -54,7 +55,7 @@ namespace DalvoVel.ViewModels.ElectionCandidates
             {
                 ElectoralEventId = (int)parameters["ElectoralEventID"];
             }
-            OnLoadNationalBallotPartyList();
+            await OnLoadNationalBallotPartyList();
             IsBusy = false;
         }
         async void OnItemSelected(NPEBallotPartyResult ballotPartyResult)
@@ -78,7 +79,7 @@ namespace DalvoVel.ViewModels.ElectionCandidates
                 RaisePropertyChanged("SelectedNationalBallotParty");              
             }
         }
-        public async void OnLoadNationalBallotPartyList()
+        public async Task OnLoadNationalBallotPartyList()
         {
             IsBusy = true; 
             try

@@ -7,6 +7,7 @@ using Prism.Commands;
 using Prism.Navigation;
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using System.Collections.ObjectModel;
 using System.Linq;
 
@@ -49,7 +50,7 @@ namespace DalvoVel.ViewModels.ElectionCandidates
             get { return _provinceID; }
             set { SetProperty(ref _provinceID, value); }
         }
-        public override void OnNavigatingTo(INavigationParameters parameters)
+        public override async void OnNavigatingTo(INavigationParameters parameters)
         {
             IsBusy = true;
            
@@ -58,10 +59,10 @@ namespace DalvoVel.ViewModels.ElectionCandidates
                 ElectoralEventId = (int)parameters["ElectoralEventID"];
                 ProvinceID = (int)parameters["ProvinceID"];
             }
-            OnLoadProvincialBallotPartyList();
+            await OnLoadProvincialBallotPartyList();
             IsBusy = false;
         }
-        public async void OnLoadProvincialBallotPartyList()
+        public async Task OnLoadProvincialBallotPartyList()
         {
             IsBusy = true;        
             try

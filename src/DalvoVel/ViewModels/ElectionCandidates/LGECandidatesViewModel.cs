@@ -206,7 +206,10 @@ namespace DalvoVel.ViewModels.ElectionCandidates
                     {
                         IsProvinceShown = false;
                     }
-                    LoadProvinces();
+                    else
+                    {
+                        LoadProvinces();
+                    }
                 }
             }
         }
@@ -231,7 +234,7 @@ namespace DalvoVel.ViewModels.ElectionCandidates
                     RaisePropertyChanged(nameof(SelectedProvince));
                     LoadMunicipality();
 
-                    IsMunicipalityShown = true;
+                    IsMunicipalityShown = _selectedProvince != null;
 
                     LoadMWard();
                 }
@@ -309,7 +312,7 @@ namespace DalvoVel.ViewModels.ElectionCandidates
                     RaisePropertyChanged(nameof(SelectedMunicipality));
                     LoadPRBallot();
                     LoadMWard();
-                    this.IsWardShown = true;
+                    this.IsWardShown = _selectedMunicipality != null;
                 }
             }
         }

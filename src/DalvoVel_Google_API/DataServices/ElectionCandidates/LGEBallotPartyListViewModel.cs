@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using System.Collections.ObjectModel;
 using System.Linq;
 using DalvoVel.Models;
@@ -86,7 +87,7 @@ namespace DalvoVel.ViewModels.ElectionCandidates
             }
         }
 
-        public async void OnLoadMunicipalityBallotPartyList()
+        public async Task OnLoadMunicipalityBallotPartyList()
         {
             IsBusy = true;
             try
@@ -118,7 +119,7 @@ namespace DalvoVel.ViewModels.ElectionCandidates
             }
         }
 
-        public override void OnNavigatingTo(INavigationParameters parameters)
+        public override async void OnNavigatingTo(INavigationParameters parameters)
         {
             IsBusy = true;
 
@@ -128,7 +129,7 @@ namespace DalvoVel.ViewModels.ElectionCandidates
                 ProvinceID = (int)parameters["ProvinceID"];
                 MunicipalityID = (int)parameters["MunicipalityID"];
             }
-            OnLoadMunicipalityBallotPartyList();
+            await OnLoadMunicipalityBallotPartyList();
 
             IsBusy = false;
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using System.Collections.ObjectModel;
 using System.Linq;
 using DalvoVel.Models;
@@ -79,14 +80,14 @@ namespace DalvoVel.ViewModels.ElectionCandidates
             }
         }
 
-        public async void OnLoadProvincialBallotPartyList()
+        public async Task OnLoadProvincialBallotPartyList()
         {
             IsBusy = true;
             try
             {
                 //for provincial, ward ID will be dummy ward ID (0).
                 LGEVotingBallots _getProvincialBallotPartyList = await _lGEBallotResultsApiDataService.GetBallotsForVotingDistrinctAsync(MunicipalityID, WardID, null,
-                    402);
+                    ElectoralEventId);
 
                 if (_getProvincialBallotPartyList != null)
                 {
@@ -112,7 +113,7 @@ namespace DalvoVel.ViewModels.ElectionCandidates
             }
         }
 
-        public override void OnNavigatingTo(INavigationParameters parameters)
+        public override async void OnNavigatingTo(INavigationParameters parameters)
         {
             IsBusy = true;
 
@@ -121,7 +122,7 @@ namespace DalvoVel.ViewModels.ElectionCandidates
                 ElectoralEventId = (int)parameters["ElectoralEventID"];
                 ProvinceID = (int)parameters["ProvinceID"];
             }
-            OnLoadProvincialBallotPartyList();
+            await OnLoadProvincialBallotPartyList();
 
             IsBusy = false;
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using System.Collections.ObjectModel;
 using System.Linq;
 using DalvoVel.Models;
@@ -81,7 +82,7 @@ namespace DalvoVel.ViewModels.ElectionCandidates
             }
         }
 
-        public async void OnLoadDistrictBallotPartyList()
+        public async Task OnLoadDistrictBallotPartyList()
         {
             IsBusy = true;
             try
@@ -114,7 +115,7 @@ namespace DalvoVel.ViewModels.ElectionCandidates
             }
         }
 
-        public override void OnNavigatingTo(INavigationParameters parameters)
+        public override async void OnNavigatingTo(INavigationParameters parameters)
         {
             IsBusy = true;
 
@@ -125,7 +126,7 @@ namespace DalvoVel.ViewModels.ElectionCandidates
                 MunicipalityID = (int)parameters["MunicipalityID"];
                 WardID = (int)parameters["WardID"];
             }
-            OnLoadDistrictBallotPartyList();
+            await OnLoadDistrictBallotPartyList();
 
             IsBusy = false;
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using System.Collections.ObjectModel;
 using System.Linq;
 using DalvoVel.Models;
@@ -76,7 +77,7 @@ namespace DalvoVel.ViewModels.ElectionCandidates
             }
         }
 
-        public async void OnLoadWardBallotPartyList()
+        public async Task OnLoadWardBallotPartyList()
         {
             IsBusy = true;
             try
@@ -108,7 +109,7 @@ namespace DalvoVel.ViewModels.ElectionCandidates
             }
         }
 
-        public override void OnNavigatingTo(INavigationParameters parameters)
+        public override async void OnNavigatingTo(INavigationParameters parameters)
         {
             IsBusy = true;
 
@@ -119,7 +120,7 @@ namespace DalvoVel.ViewModels.ElectionCandidates
                 MunicipalityID = (int)parameters["MunicipalityID"];
 				WardID = (int)parameters["WardID"];
             }
-            OnLoadWardBallotPartyList();
+            await OnLoadWardBallotPartyList();
 
             IsBusy = false;
         }

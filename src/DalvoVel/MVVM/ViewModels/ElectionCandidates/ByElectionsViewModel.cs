@@ -228,7 +228,7 @@ namespace DalvoVel.ViewModels.ElectionCandidates
                     }
                     RaisePropertyChanged("SelectedProvince");
                     LoadMunicipality();
-                    IsMunicipalityShown = true;
+                    IsMunicipalityShown = _selectedProvince != null;
                 }
             }
         }
@@ -261,7 +261,7 @@ namespace DalvoVel.ViewModels.ElectionCandidates
                     RaisePropertyChanged("SelectedMunicipality");
                     LoadPRBallotAsync();
                     LoadMWard();
-                    IsWardShown = true;
+                    IsWardShown = _selectedMunicipality != null;
                 }
             }
         }
@@ -277,7 +277,7 @@ namespace DalvoVel.ViewModels.ElectionCandidates
                 if (_selectedWard != value)
                 {
                     _selectedWard = value;
-                    IsbvElectionTypeVisible = true;
+                    IsbvElectionTypeVisible = _selectedWard != null;
 
                     if (_selectedWard == null)
                     {
@@ -385,7 +385,7 @@ namespace DalvoVel.ViewModels.ElectionCandidates
                     SelectedByElectionElectoralEventID.ID,
                     SelectedMunicipality.MunicipalityID);
 
-                    if (_getByElectionsBallotAvailable != null)
+                    if (_getByElectionsBallotAvailable != null && _getByElectionsBallotAvailable.Count > 0)
                     {
                         List<ByElectionPRContestants> _getByElectionsBallotPartyCandidates = await _lGEBallotResultsApiDataService.GetByElectionPRContestants(
                         SelectedByElectionElectoralEventID.ID,
@@ -455,7 +455,7 @@ namespace DalvoVel.ViewModels.ElectionCandidates
                             ProvinceList.Add(prov);
                         }
 
-                        ProvinceList.OrderBy(x => x.Province).ToList();
+                        ProvinceList = new ObservableCollection<DelimProvince>(ProvinceList.OrderBy(x => x.Province).ToList());
                     }
                 }
             }
@@ -494,7 +494,7 @@ namespace DalvoVel.ViewModels.ElectionCandidates
                             MunicipalityList.Add(m);
                         }
 
-                        MunicipalityList.OrderBy(x => x.Municipality).ToList();
+                        MunicipalityList = new ObservableCollection<DelimMunicipality>(MunicipalityList.OrderBy(x => x.Municipality).ToList());
                     }
                 }
 
@@ -542,7 +542,7 @@ namespace DalvoVel.ViewModels.ElectionCandidates
                         WardList.Add(ward);
                     }
 
-                    WardList.OrderBy(x => x.WardID).ToList();
+                    WardList = new ObservableCollection<DelimWard>(WardList.OrderBy(x => x.WardID).ToList());
                 }
 
                 else
@@ -571,7 +571,7 @@ namespace DalvoVel.ViewModels.ElectionCandidates
                         ElectoralEventList.Add(elecEvent);
                     }
 
-                    ElectoralEventList.OrderBy(x => x.Description).ToList();
+                    ElectoralEventList = new ObservableCollection<ElectoralEvent>(ElectoralEventList.OrderBy(x => x.Description).ToList());
                 }
             }
             catch (Exception e)
@@ -606,7 +606,7 @@ namespace DalvoVel.ViewModels.ElectionCandidates
                             ByElectionselectoralEventList.Add(elecEvent);
                         }
 
-                        ByElectionselectoralEventList.OrderBy(x => x.Description).ToList();
+                        ByElectionselectoralEventList = new ObservableCollection<ElectoralEvent>(ByElectionselectoralEventList.OrderBy(x => x.Description).ToList());
                     }
                 }
             }

@@ -6,6 +6,7 @@ using Prism.Commands;
 using Prism.Navigation;
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using System.Collections.ObjectModel;
 using System.Linq;
 
@@ -71,7 +72,7 @@ namespace DalvoVel.ViewModels
 
         #region Methods
 
-        public override void OnNavigatingTo(INavigationParameters parameters)
+        public override async void OnNavigatingTo(INavigationParameters parameters)
         {
             IsBusy = true;
             if (parameters.ContainsKey("ElectoralEventID"))
@@ -82,11 +83,11 @@ namespace DalvoVel.ViewModels
                 WardID = (int)parameters["WardID"];
             }
 
-            OnLoadWardBallotPartyList();
+            await OnLoadWardBallotPartyList();
             IsBusy = false;
         }
 
-        public async void OnLoadWardBallotPartyList()
+        public async Task OnLoadWardBallotPartyList()
         {
             IsBusy = true;
             try

@@ -6,6 +6,7 @@ using Prism.Commands;
 using Prism.Navigation;
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using System.Collections.ObjectModel;
 using System.Linq;
 
@@ -102,7 +103,7 @@ namespace DalvoVel.ViewModels
 
         #region Methods
 
-        public async void OnLoadPRByElectionsPartyList()
+        public async Task OnLoadPRByElectionsPartyList()
         {
             IsBusy = true;
             try
@@ -138,7 +139,7 @@ namespace DalvoVel.ViewModels
             }
         }
 
-        public override void OnNavigatingTo(INavigationParameters parameters)
+        public override async void OnNavigatingTo(INavigationParameters parameters)
         {
             IsBusy = true;
             if (parameters.ContainsKey("ElectoralEventID"))
@@ -148,7 +149,7 @@ namespace DalvoVel.ViewModels
                 MunicipalityID = (int)parameters["MunicipalityID"];
             }
           
-            OnLoadPRByElectionsPartyList();
+            await OnLoadPRByElectionsPartyList();
             IsBusy = false;
         }
 

@@ -90,6 +90,9 @@ namespace DalvoVel.Tests
 
                 app.Steps("set SearchKeyword tshwane", "tap TextChangedCommand");
                 Assert.Equal("City of Tshwane local office", Assert.Single(offices.MEofficeList).ContactSiteName);
+                app.Steps("set SearchKeyword city of", "tap TextChangedCommand");
+                Assert.Equal(2, offices.MEofficeList.Count);
+                app.Steps("set SearchKeyword tshwane", "tap TextChangedCommand");
 
                 app.Steps("tap ItemSelectedCommand @MEofficeList[0]", "tap TelWorkCommand", "tap LocationCommand");
                 var office = app.At("MEofficeInfoIdPage").ViewModel<MEofficeInfoIdViewModel>();

@@ -134,6 +134,7 @@ namespace DalvoVel.ViewModels
 
         public async void OnNavigateToLocationCommand()
         {
+            if (string.IsNullOrEmpty(LatLong)) return;
             IsBusy = true;
 
             var latlong = LatLong.Split(',');
@@ -213,12 +214,13 @@ namespace DalvoVel.ViewModels
                 AddressInfo = await _gISMapProviderService.GetAddressInfo(new Location(latitude ?? Settings.Latitude, longitude ?? Settings.Longitude));
                 VotingAddressInfo = await _gISMapProviderService.GetVotingStation(AddressInfo.VDNumber);
 
-                await AssignGISInformation(VotingAddressInfo.VotingStation?.FirstOrDefault().Latitude, VotingAddressInfo.VotingStation?.FirstOrDefault().Longitude);
+                await AssignGISInformation(VotingAddressInfo.VotingStation?.FirstOrDefault()?.Latitude, VotingAddressInfo.VotingStation?.FirstOrDefault()?.Longitude);
 
             }
             catch (Exception e)
             {
                 AnalyticsService.TrackError(e, new Dictionary<string, string> { { "Method", "VotingStationAddressDetailsViewModel.AssignByCurrentLocation()" } });
+                await _dialogService.DisplayAlertAsync("Voting Station", Resources.Landing_ServiceDataError, "Ok");
             }
             finally
             {
@@ -234,7 +236,7 @@ namespace DalvoVel.ViewModels
                 IsBusy = true;
                 AddressInfo = await _gISMapProviderService.GetAddressInfo(placeID);
                 VotingAddressInfo = await _gISMapProviderService.GetVotingStation(AddressInfo.VDNumber);
-                await AssignGISInformation(VotingAddressInfo.VotingStation?.FirstOrDefault().Latitude, VotingAddressInfo.VotingStation?.FirstOrDefault().Longitude);
+                await AssignGISInformation(VotingAddressInfo.VotingStation?.FirstOrDefault()?.Latitude, VotingAddressInfo.VotingStation?.FirstOrDefault()?.Longitude);
             }
             catch (Exception e)
             {
@@ -259,7 +261,7 @@ namespace DalvoVel.ViewModels
                 {
                     VotingAddressInfo = await _gISMapProviderService.GetVotingStation(vdPossibleText.Trim());
                 }
-                await AssignGISInformation(VotingAddressInfo.VotingStation?.FirstOrDefault().Latitude, VotingAddressInfo.VotingStation?.FirstOrDefault().Longitude);
+                await AssignGISInformation(VotingAddressInfo.VotingStation?.FirstOrDefault()?.Latitude, VotingAddressInfo.VotingStation?.FirstOrDefault()?.Longitude);
             }
             catch (Exception e)
             {
@@ -273,7 +275,7 @@ namespace DalvoVel.ViewModels
 
         private async Task AssignGISInformation(double? latitude = null, double? longitude = null)
         {
-            if (VotingAddressInfo.VotingStation == null)
+            if (VotingAddressInfo.VotingStation == null || VotingAddressInfo.VotingStation.Count == 0)
             {
                 await _dialogService.DisplayAlertAsync("Voting Station", "There is no voting station in this area. Please search another area or refine your search.", "Ok");
                 OnSearchAnother();
@@ -292,6 +294,7 @@ namespace DalvoVel.ViewModels
 
         public void SubscribeToReceiveNewLocationInfo()
         {
+            MessagingCenter.Unsubscribe<string, string>(this, "NewLocationInfo");
             MessagingCenter.Subscribe<string, string>(this, "NewLocationInfo", async (sender, arg) =>
             {
                 try

@@ -112,7 +112,7 @@ namespace DalvoVel.ViewModels.FAQs
             IsBusy = true;
             try
             {
-                FAQList = new ObservableCollection<FAQ>();
+                var faqList = FAQList = new ObservableCollection<FAQ>();
 
                 //Add data into observable List, by querying FAQs from the data service
                 var faqs = await _faqApiDataService.GetFAQByIdAsync(SelectedCategoryId);
@@ -120,7 +120,7 @@ namespace DalvoVel.ViewModels.FAQs
                 //Ok, we go thru the FAQs with a loop formula and add the data to the List
                 foreach (var faq in faqs)
                 {
-                    FAQList.Add(faq);
+                    faqList.Add(faq);
                 }
             }
             catch (Exception e)

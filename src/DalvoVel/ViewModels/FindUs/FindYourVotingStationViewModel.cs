@@ -103,9 +103,10 @@ namespace DalvoVel.ViewModels.FindUs
             {
                 if (this.SearchKeyword?.Length >= 4)
                 {
+                    var keyword = SearchKeyword;
+                    var results = await this._gISMapProviderService.GetAutoCompleteInfo(keyword, false);
+                    if (keyword != SearchKeyword) return;
                     PredictionList.Clear();
-
-                    var results = await this._gISMapProviderService.GetAutoCompleteInfo(SearchKeyword, false);
 
                     if (results != null)
                     {

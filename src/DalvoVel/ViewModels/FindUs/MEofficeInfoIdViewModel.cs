@@ -115,7 +115,7 @@ namespace DalvoVel.ViewModels.FindUs
                 double.TryParse(parameters["Longitude"]?.ToString(), NumberStyles.Number, CultureInfo.InvariantCulture, out double longitude);
                 Long = longitude;
 
-                LocationLatLong = $"{Lat},{Long}";
+                LocationLatLong = System.FormattableString.Invariant($"{Lat},{Long}");
             }
         }
     }

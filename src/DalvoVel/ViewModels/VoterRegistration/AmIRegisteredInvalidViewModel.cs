@@ -230,7 +230,7 @@ namespace DalvoVel.ViewModels.VoterRegistration
 
             try
             {
-                if ((PersistentUser != "0" || PersistentUser != string.Empty) && !IsOnBoarding)
+                if ((PersistentUser != "0" && PersistentUser != string.Empty) && !IsOnBoarding)
                 {
                     IsNextButtonVisible = false;
                     IsEnterIDNumberButtonVisible = true;

@@ -254,7 +254,7 @@ namespace DalvoVel.ViewModels.VoterRegistration
                 NavigationParameters param = new NavigationParameters();
                 param.Add("AmIRegisteredIDNumber", "0");
 
-                await NavigationService.NavigateAsync("/Index/Navigation/HomePage");
+                await NavigationService.NavigateAsync("/Index/Navigation/HomePage", param);
             }
             catch (Exception ex)
             {
@@ -276,7 +276,7 @@ namespace DalvoVel.ViewModels.VoterRegistration
 
             try
             {
-                if ((PersistentUser != "0" || PersistentUser != string.Empty) && !IsOnBoarding)
+                if ((PersistentUser != "0" && PersistentUser != string.Empty) && !IsOnBoarding)
                 {
                     IsNextButtonVisible = false;
                     IsEnterIDNumberButtonVisible = true;

@@ -21,6 +21,8 @@ namespace DalvoVel.ViewModels.FindUsViewModel
 
         public ObservableCollection<DelimProvince> _provinceListResults;
         public ObservableCollection<MEoffice> _meofficeListResults;
+        // the offices of the province as loaded, that each search filters
+        List<MEoffice> _loadedMEoffices = new List<MEoffice>();
         private DelimProvince _selectedProvince;
         private string _localOfficeProvince;
 
@@ -188,6 +190,7 @@ namespace DalvoVel.ViewModels.FindUsViewModel
                         {
                             MEofficeList.Add(m);
                         }
+                        _loadedMEoffices = MEofficeList.ToList();
                     }
                     Title = SelectedProvince.Province;
                 }
@@ -211,7 +214,7 @@ namespace DalvoVel.ViewModels.FindUsViewModel
                     OnLoadMEoffice();
                 }
 
-                var addTracker = new ObservableCollection<MEoffice>(MEofficeList);
+                var addTracker = new ObservableCollection<MEoffice>(_loadedMEoffices);
                 MEofficeList = new ObservableCollection<MEoffice>(addTracker.Where(w => w.ContactSiteName.ToLower().Contains(SearchKeyword.ToLower())).OrderBy(o => o.ContactSiteName));
 
                 if (MEofficeList.Count == 0)

@@ -284,15 +284,16 @@ namespace DalvoVel.ViewModels
                 electionDay = DateTime.ParseExact(Date2.Remove(Date2.IndexOf(" (")), "d MMMM yyyy", CultureInfo.InvariantCulture).AddDays(1).ToString("d MMMM yyyy (dddd)", CultureInfo.InvariantCulture);
             }
 
-            if (electionDay.Substring(0, electionDay.IndexOf(' ')).EndsWith("1") && !electionDay.Substring(0, electionDay.IndexOf(' ')).EndsWith("11"))
+            var day = electionDay.Substring(0, electionDay.IndexOf(' '));
+            if (day.EndsWith("1") && day != "11")
             {
                 electionDay = string.Format("the {0}st of {1}", Convert.ToInt16(electionDay.Substring(0, electionDay.IndexOf(' '))), electionDay.Substring(electionDay.IndexOf(' ') + 1));
             }
-            else if (electionDay.Substring(0, electionDay.IndexOf(' ')).EndsWith("2") && !electionDay.Substring(0, electionDay.IndexOf(' ')).EndsWith("12"))
+            else if (day.EndsWith("2") && day != "12")
             {
                 electionDay = string.Format("the {0}nd of {1}", Convert.ToInt16(electionDay.Substring(0, electionDay.IndexOf(' '))), electionDay.Substring(electionDay.IndexOf(' ') + 1));
             }
-            else if (electionDay.Substring(0, electionDay.IndexOf(' ')).EndsWith("3") && !electionDay.Substring(0, electionDay.IndexOf(' ')).EndsWith("13"))
+            else if (day.EndsWith("3") && day != "13")
             {
                 electionDay = string.Format("the {0}rd of {1}", Convert.ToInt16(electionDay.Substring(0, electionDay.IndexOf(' '))), electionDay.Substring(electionDay.IndexOf(' ') + 1));
             }

@@ -85,13 +85,15 @@ namespace DalvoVel.Tests
                 app.At("FindUsInfoPage").Steps("tap LoadLocalIECofficeCommand", "set SelectedProvince @ProvinceList[2]");
                 var offices = app.At("LocalIECofficePage").ViewModel<LocalIECofficeVIewModel>();
                 Assert.Equal("Gauteng", offices.Title);
-                Assert.Equal(app.Stored("meOffices").Where(o => (int)o["ProvinceID"] == 3).Select(o => (string)o["ContactSiteName"]).OrderBy(n => n),
-                    offices.MEofficeList.Select(o => o.ContactSiteName).OrderBy(n => n));
+                var provinceOffices = app.Stored("meOffices").Where(o => (int)o["ProvinceID"] == 3).Select(o => (string)o["ContactSiteName"]).OrderBy(n => n).ToList();
+                Assert.Equal(provinceOffices, offices.MEofficeList.Select(o => o.ContactSiteName).OrderBy(n => n));
 
                 app.Steps("set SearchKeyword tshwane", "tap TextChangedCommand");
                 Assert.Equal("City of Tshwane local office", Assert.Single(offices.MEofficeList).ContactSiteName);
                 app.Steps("set SearchKeyword city of", "tap TextChangedCommand");
                 Assert.Equal(2, offices.MEofficeList.Count);
+                app.Steps("set SearchKeyword", "tap TextChangedCommand");
+                Assert.Equal(provinceOffices, offices.MEofficeList.Select(o => o.ContactSiteName).OrderBy(n => n));
                 app.Steps("set SearchKeyword tshwane", "tap TextChangedCommand");
 
                 app.Steps("tap ItemSelectedCommand @MEofficeList[0]", "tap TelWorkCommand", "tap LocationCommand");

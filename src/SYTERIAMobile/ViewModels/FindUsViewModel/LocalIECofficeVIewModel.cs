@@ -212,6 +212,7 @@ namespace DalvoVel.ViewModels.FindUsViewModel
                 if (SearchKeyword?.Length == 0)
                 {
                     OnLoadMEoffice();
+                    return;
                 }
 
                 var addTracker = new ObservableCollection<MEoffice>(_loadedMEoffices);

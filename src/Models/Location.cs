@@ -17,7 +17,7 @@ namespace DalvoVel.Models
         /// </summary>
         public double Latitude { get; set; }
         /// <summary>
-        /// Full QueryAddress
+        /// Full address
         /// </summary>
         public string Address { get; set; }
         /// <summary>

@@ -108,8 +108,7 @@ namespace DalvoVel.ViewModels
 
         private void BuildPWSlider()
         {
-            var pwSliderURL = _pwSliderURL;
-            PWSlider = pwSliderURL;
+            PWSlider = _pwSliderURL;
         }
 
         public ObservableCollection<News> NewsList { get; set; }
@@ -169,8 +168,8 @@ namespace DalvoVel.ViewModels
                 {
                     if (!IsSignIn)
                     {
-                        HttpStatusCode isSuccess = await _webApiSignIn.AuthorizeUser();
-                        if (isSuccess == HttpStatusCode.OK)
+                        HttpStatusCode statusCode = await _webApiSignIn.AuthorizeUser();
+                        if (statusCode == HttpStatusCode.OK)
                         {
                             IsSignIn = true;
                         }

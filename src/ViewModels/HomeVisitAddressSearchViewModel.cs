@@ -295,7 +295,7 @@ namespace DalvoVel.ViewModels
                 }
                 if (SelectedPredictionItem?.ShortDescription != SearchKeyword)
                 {
-                    SearchViewVisibility = PredictionList?.Count() > 0 ? true : false;
+                    SearchViewVisibility = PredictionList?.Count() > 0;
                 }
 
                 if (SearchKeyword?.Length == 0)

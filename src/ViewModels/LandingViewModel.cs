@@ -54,8 +54,8 @@ namespace DalvoVel.ViewModels
                 else
                 {
                     var persistentUserGet = await _persistentUserService.GetAll();
-                    var isSuccess = await _webApiSignIn.AuthorizeUser();
-                    if (isSuccess == HttpStatusCode.OK)
+                    var statusCode = await _webApiSignIn.AuthorizeUser();
+                    if (statusCode == HttpStatusCode.OK)
                     {
                         if (persistentUserGet.Count > 0)
                         {
@@ -66,7 +66,7 @@ namespace DalvoVel.ViewModels
                             await NavigationService.NavigateAsync("/Index/Navigation/OnBoardingCarouselPage");
                         }
                     }
-                    else if (isSuccess == HttpStatusCode.ServiceUnavailable)
+                    else if (statusCode == HttpStatusCode.ServiceUnavailable)
                     {
                         await NavigationService.NavigateAsync("/Index/Navigation/MaintenancePage?IsPerceivedMaintenance=true");
                     }

@@ -85,7 +85,7 @@ namespace DalvoVel.ViewModels
         async System.Threading.Tasks.Task<bool> PersistentUserCheck()
         {
             var _persistentUserGet = await _persistentUserService.GetAll();
-            return ((_persistentUserGet?.FirstOrDefault()?.sIDNumber ?? "0") != "0") ? true : false;
+            return (_persistentUserGet?.FirstOrDefault()?.sIDNumber ?? "0") != "0";
 
         }
     }

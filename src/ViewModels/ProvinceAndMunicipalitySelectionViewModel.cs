@@ -179,11 +179,11 @@ namespace DalvoVel.ViewModels
 
                 if (SelectedProvince != null)
                 {                                          
-                    var _municipalityListResults = await _delimitationApiDataService.GetAllMunicipalitiesAsync(SelectedEvent.EEID, SelectedProvince.ProvinceID, 3 );
+                    var municipalities = await _delimitationApiDataService.GetAllMunicipalitiesAsync(SelectedEvent.EEID, SelectedProvince.ProvinceID, 3 );
 
-                    if (_municipalityListResults != null)
+                    if (municipalities != null)
                     {
-                        foreach (var m in _municipalityListResults.OrderBy(x => x.Municipality))
+                        foreach (var m in municipalities.OrderBy(x => x.Municipality))
                         {
                             MunicipalityList.Add(m);
                         }
@@ -246,11 +246,11 @@ namespace DalvoVel.ViewModels
                     IDNumber = parameters["VoterIDNumber"]?.ToString() ?? "";
                     SelectedReason = parameters["SelectedReason"] as SpecialVoteApplicationReason;
 
-                    bool.TryParse(parameters["IsCapturedOnBehalfOf"]?.ToString(), out bool isAOD);
-                    IsCapturedOnBehalfOf = isAOD;
+                    bool.TryParse(parameters["IsCapturedOnBehalfOf"]?.ToString(), out bool isCapturedOnBehalfOf);
+                    IsCapturedOnBehalfOf = isCapturedOnBehalfOf;
 
-                    bool.TryParse(parameters["HomeVisit"]?.ToString(), out bool _homeVisit);
-                    HomeVisit = _homeVisit;
+                    bool.TryParse(parameters["HomeVisit"]?.ToString(), out bool homeVisit);
+                    HomeVisit = homeVisit;
 
                     bool.TryParse(parameters["LevelOneAddress"]?.ToString(), out bool levelOneAddress);
                 }

@@ -229,8 +229,7 @@ namespace DalvoVel.ViewModels.Address
 
 		private void AssignGISInformation(double? latitude = null, double? longitude = null)
         {
-			var ward = $"{AddressInfo.Ward}, {AddressInfo.Municipality}, {AddressInfo.Province}";
-			Ward = ward;
+			Ward = $"{AddressInfo.Ward}, {AddressInfo.Municipality}, {AddressInfo.Province}";
 			CurrentLocation = new Location()
 			{
 				Latitude = (latitude != null) ? latitude.GetValueOrDefault() : Settings.Latitude,

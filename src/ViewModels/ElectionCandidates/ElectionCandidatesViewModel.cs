@@ -39,7 +39,7 @@ namespace DalvoVel.ViewModels.ElectionCandidates
             var persistentUserGet = await _persistentUserService.GetAll();
             string persistentID = persistentUserGet?.FirstOrDefault()?.sIDNumber;
 
-            if (persistentID != null && persistentID != ("0"))
+            if (persistentID != null && persistentID != "0")
             {
                 var param = new NavigationParameters();
                 param.Add("IdNumber", persistentID);

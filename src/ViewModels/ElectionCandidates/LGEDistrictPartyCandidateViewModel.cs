@@ -21,9 +21,9 @@ namespace DalvoVel.ViewModels.ElectionCandidates
         private string _partyName;
         private string _partyIconUrl;
 
-        public LGEDistrictPartyCandidateViewModel(INavigationService navigationService, IAnalyticsService analyticsService, ILGECandidates LGEBallotResultsApiDataService) : base(navigationService, analyticsService)
+        public LGEDistrictPartyCandidateViewModel(INavigationService navigationService, IAnalyticsService analyticsService, ILGECandidates lGECandidatesApiDataService) : base(navigationService, analyticsService)
         {
-            _LGECandidatesApiDataService = LGEBallotResultsApiDataService;
+            _LGECandidatesApiDataService = lGECandidatesApiDataService;
             Title = "DC PR candidates";
         }
 

@@ -21,9 +21,9 @@ namespace DalvoVel.ViewModels.ElectionCandidates
 
         private readonly ILGECandidates _LGECandidatesApiDataService;
 
-        public LGEMunicipalPartyCandidateViewModel(INavigationService navigationService, IAnalyticsService analyticsService, ILGECandidates LGEBallotResultsApiDataService) : base(navigationService, analyticsService)
+        public LGEMunicipalPartyCandidateViewModel(INavigationService navigationService, IAnalyticsService analyticsService, ILGECandidates lGECandidatesApiDataService) : base(navigationService, analyticsService)
         {
-            _LGECandidatesApiDataService = LGEBallotResultsApiDataService;
+            _LGECandidatesApiDataService = lGECandidatesApiDataService;
             Title = "PR candidates";
         }
 

@@ -54,7 +54,7 @@ namespace DalvoVel.ViewModels.ElectionResults
 
         string _reportHtml;
 
-        private readonly string legResultsURL = Constants.LGEResultsURL;
+        private readonly string lgeResultsURL = Constants.LGEResultsURL;
 
         public LGEResultsViewModel(INavigationService navigationService, IAnalyticsService analyticsService) : base(navigationService, analyticsService)
         {
@@ -76,8 +76,7 @@ namespace DalvoVel.ViewModels.ElectionResults
 
         private void BuildReportHtml()
         {
-            string _finalResultsReport = legResultsURL;
-            ReportHtml = _finalResultsReport;
+            ReportHtml = lgeResultsURL;
         }
     }
 
@@ -108,8 +107,7 @@ namespace DalvoVel.ViewModels.ElectionResults
 
         private void BuildReportHtml()
         {
-            string _finalResultsReport = npeResultsURL;
-            ReportHtml = _finalResultsReport;
+            ReportHtml = npeResultsURL;
         }
     }
 }

@@ -174,7 +174,7 @@ namespace DalvoVel.ViewModels.FindUs
                 bool isSuccess = false;
                 var locator = await _locationService.GetLocationAsync();
 
-                if (locator.Status == DalvoVel.Models.LocationStatus.PermissionNotGranted && Xamarin.Forms.Device.RuntimePlatform == "Android")
+                if (locator.Status == DalvoVel.Models.LocationStatus.PermissionNotGranted && Xamarin.Forms.Device.RuntimePlatform == Xamarin.Forms.Device.Android)
                 {
                     isSuccess = await OnLoadPermissionSettingsCommand();
                 }

@@ -59,7 +59,7 @@ INavigationService navigationService, IAnalyticsService analyticsService, Valida
 
                 Voter _checkLinkedToVD = await _voterApiDataServices.GetVoterAsync(IDNumber);
 
-                if (_checkLinkedToVD?.VoterStatusID == 2 || _checkLinkedToVD?.VoterStatusID == 9)
+                if (_checkLinkedToVD?.VoterStatusID == (int)VoterStatus.Registered || _checkLinkedToVD?.VoterStatusID == (int)VoterStatus.Pending)
                 {
                     List<PersistentVoter> persistentUser = await _persistentUserService.GetAll();
 

@@ -82,7 +82,7 @@ namespace DalvoVel.ViewModels.VoterAddress
                     IsBusy = true;
                     VoterAddress.ConfirmSection12Move = true;
                     VoterAddress.DateConfirmSection12Move = DateTime.Now;
-                    VoterAddress.AddressStatusID = 3;
+                    VoterAddress.AddressStatusID = (int)AddressImportStatus.AddressStatusVoterAcceptedSection12;
                     var result = await _voterAddressApiDataService.UpdateVoterAddressAsync(VoterAddress);
                     if (result.Success)
                     {
@@ -117,7 +117,7 @@ namespace DalvoVel.ViewModels.VoterAddress
                 if (confirmResult)
                 {
                     VoterAddress.ConfirmSection12Move = false;
-                    VoterAddress.AddressStatusID = 4;
+                    VoterAddress.AddressStatusID = (int)AddressImportStatus.AddressStatusVoterRejectedSection12;
                     var result = await _voterAddressApiDataService.UpdateVoterAddressAsync(VoterAddress);
                     if (!result.Success)
                     {
@@ -149,7 +149,7 @@ namespace DalvoVel.ViewModels.VoterAddress
                 if (confirmResult)
                 {
                     VoterAddress.ConfirmSection12Move = false;
-                    VoterAddress.AddressStatusID = 5;
+                    VoterAddress.AddressStatusID = (int)AddressImportStatus.AddressStatusSection12NotProcessed;
                     var result = await _voterAddressApiDataService.UpdateVoterAddressAsync(VoterAddress);
                     if (!result.Success)
                     {

@@ -222,7 +222,7 @@ namespace DalvoVel.ViewModels.VoterAddress
             var voterAddress = await _voterAddressApiDataService.GetVoterAddressAsync(IDNumber);
             if (voterAddress != null && voterAddress.ImportAddressStatus == 0)
             {
-                IsSection12NotFinalized = voterAddress.OnlineAddressStatusID == 5;
+                IsSection12NotFinalized = voterAddress.OnlineAddressStatusID == (int)AddressImportStatus.AddressStatusSection12NotProcessed;
                 AssignVoterAddressMessage(false, (AddressImportStatus)voterAddress.OnlineAddressStatusID);
 
                 VoterAddress = voterAddress;

@@ -130,7 +130,7 @@ namespace DalvoVel.ViewModels.VoterRegistration
             }
             else
             {
-                if (votingDetails.VoterStatusID == 2 || votingDetails.VoterStatusID == 9)
+                if (votingDetails.VoterStatusID == (int)VoterStatus.Registered || votingDetails.VoterStatusID == (int)VoterStatus.Pending)
                 {
                     await NavigationService.NavigateAsync("AmIRegisteredPage", param);
                 }
@@ -173,7 +173,7 @@ namespace DalvoVel.ViewModels.VoterRegistration
                             param.Add("IDNumber", IDNumber);
                             param.Add("Boarding", IsOnBoarding);
 
-                            if (voterDetails.VoterStatusID == 2 || voterDetails.VoterStatusID == 9)
+                            if (voterDetails.VoterStatusID == (int)VoterStatus.Registered || voterDetails.VoterStatusID == (int)VoterStatus.Pending)
                             {
                                 await NavigationService.NavigateAsync("AmIRegisteredPage", param);
                             }

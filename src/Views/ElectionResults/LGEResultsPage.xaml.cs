@@ -3,7 +3,7 @@ using Xamarin.Forms.Xaml;
 
 namespace DalvoVel.Views.ElectionResults
 {
-	[Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
+	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class LGEResultsPage : ContentPage
 	{
 		public LGEResultsPage ()

@@ -4,7 +4,7 @@ namespace DalvoVel.Views.UserProfile
     using global::Xamarin.Forms.Xaml;
 
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class ChangePasswordPage : global::Xamarin.Forms.ContentPage
+    public partial class ChangePasswordPage : ContentPage
     {
         public ChangePasswordPage()
         {

@@ -8,7 +8,7 @@ using Prism.Commands;
 using Prism.Navigation;
 using Prism.Services;
 
-namespace DalvoVel.Views.UserProfile
+namespace DalvoVel.ViewModels.UserProfile
 {
     public class UpdateSecurityQuestionViewModel : BaseViewModel
     {

@@ -50,8 +50,7 @@ namespace DalvoVel.Services
 
                     var apiResult = JsonConvert.DeserializeObject<APIResultResponse>(content);
                     var errorModelState = apiResult?.ModelState?.Values?.FirstOrDefault();
-                    StatusMessage mc = new StatusMessage { Success = false, Message = (errorModelState != null ? string.Join(",", errorModelState?.Select(x => x.ToString())) : apiResult?.Message) };
-                    return mc;
+                    return new StatusMessage { Success = false, Message = (errorModelState != null ? string.Join(",", errorModelState?.Select(x => x.ToString())) : apiResult?.Message) };
                 }
 
                 return new StatusMessage { Success = false };

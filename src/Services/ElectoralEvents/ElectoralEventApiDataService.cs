@@ -16,12 +16,12 @@ namespace DalvoVel.Services.ElectoralEvents
         {
         }
 
-        public async Task<List<ElectoralEvent>> GetAllByElectionsElectoralEventsAsync(int ByElectionsElectoralEventTypeID, int ElectoralEventTypeID)
+        public async Task<List<ElectoralEvent>> GetAllByElectionsElectoralEventsAsync(int ByElectionsElectoralEventTypeID, int ParentEventID)
         {
             List<ElectoralEvent> Items = new List<ElectoralEvent>();
             try
             {
-                var uri = new Uri(baseUri, $"api/ElectoralEvent/ElectoralEventTypeID/{ByElectionsElectoralEventTypeID}/ParentEventID/{ElectoralEventTypeID}");
+                var uri = new Uri(baseUri, $"api/ElectoralEvent/ElectoralEventTypeID/{ByElectionsElectoralEventTypeID}/ParentEventID/{ParentEventID}");
                 Client.DefaultRequestHeaders.Clear();
                 Client.DefaultRequestHeaders.Add("Authorization", $"Bearer {Token}");
                 var response = await Client.GetAsync(uri);

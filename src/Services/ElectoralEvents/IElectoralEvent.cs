@@ -7,6 +7,6 @@ namespace DalvoVel.Services.ElectoralEvents
     public interface IElectoralEvent
     {
         Task<List<ElectoralEvent>> GetAllElectoralEventsAsync(int ElectoralEventTypeID);
-        Task<List<ElectoralEvent>> GetAllByElectionsElectoralEventsAsync(int ByElectionsElectoralEventTypeID, int ElectoralEventTypeID);
+        Task<List<ElectoralEvent>> GetAllByElectionsElectoralEventsAsync(int ByElectionsElectoralEventTypeID, int ParentEventID);
     }
 }

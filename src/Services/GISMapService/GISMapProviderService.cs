@@ -106,7 +106,7 @@ namespace DalvoVel.Services.GISMapService
             var addressInfo = new RootVotingDistrictAddress();
             try
             {
-                var uri = new Uri(baseUri, $"VotingDistrict?latitude={latitude.ToString().Replace(',', '.')}&longitude={longitude.ToString().Replace(',', '.')}&returnGeom={returnGeometry}");
+                var uri = new Uri(baseUri, $"VotingDistrict?latitude={latitude.Replace(',', '.')}&longitude={longitude.Replace(',', '.')}&returnGeom={returnGeometry}");
 
                 var response = await Client.GetAsync(uri);
                 if (response.IsSuccessStatusCode)

@@ -56,9 +56,7 @@ namespace DalvoVel.Services.PersistentUser
         }
         public async Task<List<PersistentVoter>> GetAll()
         {
-            var result = await _platformDb.Connection.Table<PersistentVoter>().ToListAsync();
-           
-            return result;
+            return await _platformDb.Connection.Table<PersistentVoter>().ToListAsync();
         }
     }
 }

@@ -208,7 +208,7 @@ namespace DalvoVel.ViewModels.Address
                     return;
                 }
 
-                voterAddress.AddressStatusID = 1;
+                voterAddress.AddressStatusID = (int)AddressImportStatus.AddressStatusVoterVDSameAsAddress;
                 voterAddress.ConfirmAddress = true;
                 voterAddress.ConfirmDate = DateTime.Now;
 

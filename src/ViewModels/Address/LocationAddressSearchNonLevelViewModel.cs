@@ -259,7 +259,7 @@ namespace DalvoVel.ViewModels.Address
             {
                 IsBusy = true;
                 AddressInfo = await _gISMapProviderService.GetAddressInfo(placeID);
-                AssignGISInformation((double)AddressInfo.Latitude, (double)AddressInfo.Longitude);
+                AssignGISInformation(AddressInfo.Latitude, AddressInfo.Longitude);
 
                 if (levelOneAddress)
                 {

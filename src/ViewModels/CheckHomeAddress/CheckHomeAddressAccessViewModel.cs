@@ -66,7 +66,7 @@ namespace DalvoVel.ViewModels.CheckHomeAddress
                     {
                         await _dialogService.DisplayAlertAsync("Voter status", Resources.MyProfile_InvalidVoter, "OK");
                     }
-                    else if (voterDetails?.VoterStatusID != 9 &&  voterDetails?.VoterStatusID != 2)
+                    else if (voterDetails?.VoterStatusID != (int)VoterStatus.Pending &&  voterDetails?.VoterStatusID != (int)VoterStatus.Registered)
                     {
                         await _dialogService.DisplayAlertAsync("Invalid Voter", voterDetails?.VoterStatus, "OK");
                     }

@@ -181,7 +181,7 @@ namespace DalvoVel.ViewModels.CheckHomeAddress
                     }
                 }
                 if (this.SelectedPredictionItem?.ShortDescription != SearchKeyword)
-                    SearchViewVisibility = PredictionList?.Count() > 0 ? true : false;
+                    SearchViewVisibility = PredictionList?.Count() > 0;
 
                 if (SearchKeyword?.Length == 0)
                 {
@@ -193,7 +193,7 @@ namespace DalvoVel.ViewModels.CheckHomeAddress
                 if (PredictionList?.Count() == 0)
                     this.SelectedPredictionItem = null;
 
-                this.EnableProceed = (PredictionList?.Count() > 0 && this.SelectedPredictionItem != null) ? true : false;
+                this.EnableProceed = PredictionList?.Count() > 0 && this.SelectedPredictionItem != null;
             }
             catch (Exception e)
             {
@@ -231,7 +231,7 @@ namespace DalvoVel.ViewModels.CheckHomeAddress
                 bool isSuccess = false;
                 var locator = await _locationService.GetLocationAsync();
 
-                if (locator.Status == LocationStatus.PermissionNotGranted && Device.RuntimePlatform == "Android")
+                if (locator.Status == LocationStatus.PermissionNotGranted && Device.RuntimePlatform == Device.Android)
                 {
                     isSuccess = await OnLoadPermissionSettingsCommand();
                 }
@@ -302,7 +302,6 @@ namespace DalvoVel.ViewModels.CheckHomeAddress
             try
             {
                 var GISWard = AddressInfo.Ward + ", " + AddressInfo.Municipality + ", " + AddressInfo.Province;
-                var location = AddressInfo.Formatted_Address;
 
                 if (VoterDetails == null)
                 {

@@ -16,9 +16,9 @@ namespace DalvoVel.ViewModels.ElectionCandidates
         int _electoralEventId;
         int _partyID;
         public LGEProvincialPartyCandidateViewModel(INavigationService navigationService, IAnalyticsService analyticsService,
-            ILGECandidates LGEBallotResultsApiDataService) : base(navigationService, analyticsService)
+            ILGECandidates lGECandidatesApiDataService) : base(navigationService, analyticsService)
         {
-            _LGECandidatesApiDataService = LGEBallotResultsApiDataService;
+            _LGECandidatesApiDataService = lGECandidatesApiDataService;
             Title = "PR candidates";
         }
         public ObservableCollection<LGEPRCandidate> PartyCandidateList

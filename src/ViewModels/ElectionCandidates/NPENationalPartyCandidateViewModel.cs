@@ -93,16 +93,16 @@ namespace DalvoVel.ViewModels.ElectionCandidates
             {
                 List<NPENationalCandidate> _getNationalCandidatePartyList = await _nPECandidates.GetNPECandidates_NationalAsync(ElectoralEventId, PartyID);
 
-                var nationalList = _getNationalCandidatePartyList.Where(candidatesList => candidatesList.ProvinceID == 0);
-                var ecList= _getNationalCandidatePartyList.Where(candidatesList => candidatesList.ProvinceID == 1);
-                var fsList = _getNationalCandidatePartyList.Where(candidatesList => candidatesList.ProvinceID == 2);
-                var gpList = _getNationalCandidatePartyList.Where(candidatesList => candidatesList.ProvinceID == 3);
-                var kznList = _getNationalCandidatePartyList.Where(candidatesList => candidatesList.ProvinceID == 4);
-                var mpList = _getNationalCandidatePartyList.Where(candidatesList => candidatesList.ProvinceID == 5);
-                var ncList = _getNationalCandidatePartyList.Where(candidatesList => candidatesList.ProvinceID == 6);
-                var limList = _getNationalCandidatePartyList.Where(candidatesList => candidatesList.ProvinceID == 7);
-                var nwList = _getNationalCandidatePartyList.Where(candidatesList => candidatesList.ProvinceID == 8);
-                var wcList = _getNationalCandidatePartyList.Where(candidatesList => candidatesList.ProvinceID == 9);
+                var nationalList = _getNationalCandidatePartyList.Where(candidate => candidate.ProvinceID == 0);
+                var ecList= _getNationalCandidatePartyList.Where(candidate => candidate.ProvinceID == 1);
+                var fsList = _getNationalCandidatePartyList.Where(candidate => candidate.ProvinceID == 2);
+                var gpList = _getNationalCandidatePartyList.Where(candidate => candidate.ProvinceID == 3);
+                var kznList = _getNationalCandidatePartyList.Where(candidate => candidate.ProvinceID == 4);
+                var mpList = _getNationalCandidatePartyList.Where(candidate => candidate.ProvinceID == 5);
+                var ncList = _getNationalCandidatePartyList.Where(candidate => candidate.ProvinceID == 6);
+                var limList = _getNationalCandidatePartyList.Where(candidate => candidate.ProvinceID == 7);
+                var nwList = _getNationalCandidatePartyList.Where(candidate => candidate.ProvinceID == 8);
+                var wcList = _getNationalCandidatePartyList.Where(candidate => candidate.ProvinceID == 9);
 
                 if (nationalList.Count() > 0)
                     NPENationalCandidateList.Add(new NPENationalCandidateGroup("National List", nationalList));

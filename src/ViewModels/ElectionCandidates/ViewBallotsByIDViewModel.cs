@@ -217,7 +217,7 @@ namespace DalvoVel.ViewModels.ElectionCandidates
             {
                 Voter _getRegisterVoter = await _voterApiDataServices.GetVoterAsync(IDNumber);
 
-                if (_getRegisterVoter != null && (_getRegisterVoter.bRegistered || _getRegisterVoter.VoterStatusID == 9))
+                if (_getRegisterVoter != null && (_getRegisterVoter.bRegistered || _getRegisterVoter.VoterStatusID == (int)VoterStatus.Pending))
                 {
 
                     ProvinceID = _getRegisterVoter.VotingStation.Delimitation.ProvinceID;
@@ -227,7 +227,7 @@ namespace DalvoVel.ViewModels.ElectionCandidates
                     DisplayRegionalText = _getRegisterVoter.VotingStation.Delimitation.Province + " Provincial List";
                     ElectoralEventId = 402;
 
-                    LGEVotingBallots _getPRBallotListResults = await _lGEBallotResultsApiDataService.GetBallotsForVotingDistrinctAsync(MunicipalityID, WardID, VDNumber, 402);
+                    LGEVotingBallots _getPRBallotListResults = await _lGEBallotResultsApiDataService.GetBallotsForVotingDistrinctAsync(MunicipalityID, WardID, VDNumber, ElectoralEventId);
 
                     if (_getPRBallotListResults != null)
                     {

@@ -153,11 +153,11 @@ namespace DalvoVel.ViewModels.FindUsViewModel
 
                 ProvinceList = new ObservableCollection<DelimProvince>();
 
-                var _provinceListResults = await _delimitationApiDataService.GetProvincesAsync();
+                var provinces = await _delimitationApiDataService.GetProvincesAsync();
 
-                if (_provinceListResults != null)
+                if (provinces != null)
                 {
-                    foreach (var prov in _provinceListResults)
+                    foreach (var prov in provinces)
                     {
                         ProvinceList.Add(prov);
                     }
@@ -182,11 +182,11 @@ namespace DalvoVel.ViewModels.FindUsViewModel
 
                 if (SelectedProvince != null)
                 {
-                    var _meofficeListResults = await _meofficeApiDataService.GetMEOfficesAsync(0, 0, SelectedProvince.ProvinceID);
+                    var offices = await _meofficeApiDataService.GetMEOfficesAsync(0, 0, SelectedProvince.ProvinceID);
 
-                    if (_meofficeListResults != null)
+                    if (offices != null)
                     {
-                        foreach (var m in _meofficeListResults)
+                        foreach (var m in offices)
                         {
                             MEofficeList.Add(m);
                         }
@@ -215,11 +215,11 @@ namespace DalvoVel.ViewModels.FindUsViewModel
                     return;
                 }
 
-                var addTracker = new ObservableCollection<MEoffice>(_loadedMEoffices);
-                MEofficeList = new ObservableCollection<MEoffice>(addTracker.Where(w => w.ContactSiteName.ToLower().Contains(SearchKeyword.ToLower())).OrderBy(o => o.ContactSiteName));
+                var loadedOffices = new ObservableCollection<MEoffice>(_loadedMEoffices);
+                MEofficeList = new ObservableCollection<MEoffice>(loadedOffices.Where(w => w.ContactSiteName.ToLower().Contains(SearchKeyword.ToLower())).OrderBy(o => o.ContactSiteName));
 
                 if (MEofficeList.Count == 0)
-                    MEofficeList = new ObservableCollection<MEoffice>(addTracker.Where(w => w.WorkPhysStreet.ToLower().Contains(SearchKeyword.ToLower())).OrderBy(o => o.WorkPhysStreet));
+                    MEofficeList = new ObservableCollection<MEoffice>(loadedOffices.Where(w => w.WorkPhysStreet.ToLower().Contains(SearchKeyword.ToLower())).OrderBy(o => o.WorkPhysStreet));
             }
             catch (System.Exception e)
             {

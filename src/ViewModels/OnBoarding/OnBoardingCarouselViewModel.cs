@@ -112,8 +112,7 @@ namespace DalvoVel.ViewModels.OnBoarding
             {
                 if (!IsPersistent)
                 {
-                    string IdNo = "0";
-                    int persistentUserSave = await _persistentUserService.SavePersistentUserAsync(IdNo);
+                    await _persistentUserService.SavePersistentUserAsync("0");
                 }
                 await NavigationService.NavigateAsync("/Index/Navigation/HomePage");
             }

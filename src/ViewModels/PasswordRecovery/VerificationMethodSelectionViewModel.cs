@@ -134,8 +134,8 @@ namespace DalvoVel.ViewModels.PasswordRecovery
             var email = CurrentUserProfile.EmailAddress;
             if (await _validationService.EmailValidAsync(email))
             {
-                var commaIndex = email.LastIndexOf('.');
-                EmailFormatedText = "Email " + email?.Substring(0, 2) + "********" + email.Substring(commaIndex);
+                var dotIndex = email.LastIndexOf('.');
+                EmailFormatedText = "Email " + email?.Substring(0, 2) + "********" + email.Substring(dotIndex);
             }
             
             var cellphone = CurrentUserProfile.PhoneNumber;

@@ -105,27 +105,27 @@ namespace DalvoVel.ViewModels.UserProfile
             try
             {
                 IsBusy = true;
-                var myProxyData = await _voterApiDataServices.GetVoterAllDetailAsync(this.IDNumber);
+                var voterAllDetails = await _voterApiDataServices.GetVoterAllDetailAsync(this.IDNumber);
 
-                if (myProxyData.Voter == null || myProxyData.Voter.VoterStatusID == (int)VoterStatusEnum.UnAllocatedWard)
+                if (voterAllDetails.Voter == null || voterAllDetails.Voter.VoterStatusID == (int)VoterStatusEnum.UnAllocatedWard)
                 {
                     await _dialogService.DisplayAlertAsync("My profile", Resources.MyProfile_InvalidVoter, "OK");
                     return;
                 }
-                else if (myProxyData?.Voter.VoterStatusID == (int)VoterStatusEnum.RegsiteredWrongAddress ||
-                        myProxyData?.Voter.VoterStatusID == (int)VoterStatusEnum.WrongAddress
+                else if (voterAllDetails?.Voter.VoterStatusID == (int)VoterStatusEnum.RegsiteredWrongAddress ||
+                        voterAllDetails?.Voter.VoterStatusID == (int)VoterStatusEnum.WrongAddress
                         )
                 {
                     NavigationParameters param = new NavigationParameters();
                     param.Add("VoterIDNumber", this.IDNumber);
-                    param.Add("VoterDetails", myProxyData?.Voter);
-                    param.Add("WardCouncillor", myProxyData?.WardCouncilor?.Name);
+                    param.Add("VoterDetails", voterAllDetails?.Voter);
+                    param.Add("WardCouncillor", voterAllDetails?.WardCouncilor?.Name);
 
                     await NavigationService.NavigateAsync("VoterRollAddressDetailsPage", param);
                 }
                 else
                 {
-                    await _dialogService.DisplayAlertAsync("My profile", myProxyData?.Voter.VoterStatus, "OK");
+                    await _dialogService.DisplayAlertAsync("My profile", voterAllDetails?.Voter.VoterStatus, "OK");
                     return;
                 }
             }

@@ -1,7 +1,7 @@
 namespace DalvoVel.Views.OnBoarding {
     
     
-    public partial class OnBoardingCarouselPage : global::Xamarin.Forms.CarouselPage {
+    public partial class OnBoardingCarouselPage : Xamarin.Forms.CarouselPage {
         
         public OnBoardingCarouselPage() {
             this.InitializeComponent();

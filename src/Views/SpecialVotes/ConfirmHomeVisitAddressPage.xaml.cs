@@ -1,4 +1,3 @@
-#pragma warning disable
 using Prism.Mvvm;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

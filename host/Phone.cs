@@ -75,8 +75,7 @@ namespace DalvoVel.Host
                         MainLoop.Invoke(() => StandIns.Phone.Answer(words[0] == "yes"));
                         return Collect();
                     case "gps" when words.Length == 3:
-                        var lonText = words[2].Trim();
-                        Geolocation.Current = new Location(double.Parse(words[1], CultureInfo.InvariantCulture), double.Parse(lonText, CultureInfo.InvariantCulture));
+                        Geolocation.Current = new Location(double.Parse(words[1], CultureInfo.InvariantCulture), double.Parse(words[2].Trim(), CultureInfo.InvariantCulture));
                         return null;
                     case "maptap" when words.Length == 3:
                         if (PageXaml()?.Descendants().Any(e => e.Name.LocalName == nameof(CustomMap)) != true) return "this page has no map to tap";

@@ -273,7 +273,6 @@ namespace Xamarin.Forms.Xaml
     public static class Extensions
     {
         const string FormsNamespace = "http://xamarin.com/schemas/2014/forms";
-        const string XamlNamespace = "http://schemas.microsoft.com/winfx/2009/xaml";
         static readonly Regex ValidName = new Regex(@"^[A-Za-z_]\w*(\.[A-Za-z_]\w*)?$");
         static readonly Regex MarkupType = new Regex(@"\{\s*([A-Za-z_]\w*):([A-Za-z_]\w*)");
         static readonly Dictionary<Assembly, Dictionary<string, string>> _xamlByClass = new Dictionary<Assembly, Dictionary<string, string>>();

@@ -178,7 +178,7 @@ namespace DalvoVel.ViewModels.FindUsViewModel
             IsBusy = true;
             try
             {
-                MEofficeList = new ObservableCollection<Models.MEoffice>();
+                var meofficeList = MEofficeList = new ObservableCollection<Models.MEoffice>();
 
                 if (SelectedProvince != null)
                 {
@@ -188,9 +188,9 @@ namespace DalvoVel.ViewModels.FindUsViewModel
                     {
                         foreach (var m in offices)
                         {
-                            MEofficeList.Add(m);
+                            meofficeList.Add(m);
                         }
-                        _loadedMEoffices = MEofficeList.ToList();
+                        _loadedMEoffices = meofficeList.ToList();
                     }
                     Title = SelectedProvince.Province;
                 }
@@ -212,7 +212,6 @@ namespace DalvoVel.ViewModels.FindUsViewModel
                 if (SearchKeyword?.Length == 0)
                 {
                     OnLoadMEoffice();
-                    return;
                 }
 
                 var loadedOffices = new ObservableCollection<MEoffice>(_loadedMEoffices);

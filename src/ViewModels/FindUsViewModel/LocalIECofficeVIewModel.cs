@@ -214,11 +214,10 @@ namespace DalvoVel.ViewModels.FindUsViewModel
                     OnLoadMEoffice();
                 }
 
-                var loadedOffices = new ObservableCollection<MEoffice>(_loadedMEoffices);
-                MEofficeList = new ObservableCollection<MEoffice>(loadedOffices.Where(w => w.ContactSiteName.ToLower().Contains(SearchKeyword.ToLower())).OrderBy(o => o.ContactSiteName));
+                MEofficeList = new ObservableCollection<MEoffice>(_loadedMEoffices.Where(w => w.ContactSiteName.ToLower().Contains(SearchKeyword.ToLower())).OrderBy(o => o.ContactSiteName));
 
                 if (MEofficeList.Count == 0)
-                    MEofficeList = new ObservableCollection<MEoffice>(loadedOffices.Where(w => w.WorkPhysStreet.ToLower().Contains(SearchKeyword.ToLower())).OrderBy(o => o.WorkPhysStreet));
+                    MEofficeList = new ObservableCollection<MEoffice>(_loadedMEoffices.Where(w => w.WorkPhysStreet.ToLower().Contains(SearchKeyword.ToLower())).OrderBy(o => o.WorkPhysStreet));
             }
             catch (System.Exception e)
             {

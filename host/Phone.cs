@@ -137,7 +137,7 @@ namespace DalvoVel.Host
         }
 
         // The current page's XAML, as the stand-in loader finds it.
-        XDocument PageXaml() => Xamarin.Forms.Xaml.Extensions.FindXaml(Page.GetType()) is string xaml ? XDocument.Parse(xaml) : null;
+        XDocument PageXaml() => Page != null && Xamarin.Forms.Xaml.Extensions.FindXaml(Page.GetType()) is string xaml ? XDocument.Parse(xaml) : null;
 
         (object Target, PropertyInfo Info) Find(string name)
         {

@@ -26,6 +26,7 @@ namespace DalvoVel.Tests
             {
                 app.Steps("set SelectedMenuItem @MenuItems[3]", "tap NavigateCommand").At("CheckHomeAddressLocationPage");
                 app.Steps("tap SocialMediaCommand https://twitter.com/exampleorg/");
+                app.Steps("set SelectedMenuItem @MenuItems[11]", "tap NavigateCommand", "set SelectedMenuItem @MenuItems[6]", "tap NavigateCommand").At("FAQPage");
             }
         }
 
